@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Base payload and avionics capacity values for a chassis.
+/// </summary>
+public class LoadoutChassis : MonoBehaviour {
+	public int basePayload;
+	public int baseAvionics;
+}
