@@ -470,7 +470,7 @@ public class AIFlyer : MonoBehaviour
                 continue;
             }
             // different aspect type
-            if (weap.guidanceAspect != GuidanceAspect.Both && weap.guidanceAspect != GuidanceAspect.None 
+            if (weap.guidanceAspect != GuidanceAspect.All
                 && weap.guidanceAspect != aspect) {
                 continue;
             }

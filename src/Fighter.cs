@@ -7,6 +7,7 @@ using System.Collections.Generic;
 /// launch and the landing hand-off.
 /// </summary>
 public class Fighter : MonoBehaviour {
+	public static class Team { public const int Hostile = 2; }
 	
 	public bool launching;
 	public bool isLanding;
@@ -388,11 +389,6 @@ public class Fighter : MonoBehaviour {
 	}
 	
 	public List<Destroyable> GetDetected(GuidanceAspect aspect, float maxRange) {
-		// for historical reasons, we recognize zero (None) as "BOTH"
-		if(aspect == GuidanceAspect.None) {
-			aspect = GuidanceAspect.Both;
-		}
-
 		// params
 		maxRange = Mathf.Pow(maxRange, 2);
 
@@ -409,9 +405,9 @@ public class Fighter : MonoBehaviour {
 				if(target.currentHitPoints > 0
 				&& destroyable.team != target.team) {
 					bool isAir = Airfoil.IsAirTarget(target.gameObject);
-					if(		(isAir && (aspect == GuidanceAspect.Both || aspect == GuidanceAspect.Air))
+					if(		(isAir && (aspect == GuidanceAspect.All || aspect == GuidanceAspect.Air))
 						||
-						(!isAir && (aspect == GuidanceAspect.Both || aspect == GuidanceAspect.Ground))) {
+						(!isAir && (aspect == GuidanceAspect.All || aspect == GuidanceAspect.Ground))) {
 				
 						// calculate the new distance
 						var mag = (target.transform.position - this.transform.position).sqrMagnitude;

@@ -1,18 +1,6 @@
 using UnityEngine;
 using InControl;
 
-public enum EFlightCameraMode {
-	Chase,
-	Cockpit,
-	TrackTarget,
-	FlyBy,
-	/// <summary>
-	/// Max is a cycle marker for SwitchCameraMode, not a mode; the value 5 leaves 4 unused, which
-	/// cycling still lands on.
-	/// </summary>
-	Max = 5,
-}
-
 public class FlightCamera : MonoBehaviour {
 
 	// drag in the pilot to the inspector

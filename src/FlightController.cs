@@ -506,7 +506,7 @@ public class FlightController : MonoBehaviour
         // Reticle refresh is throttled to once every detectionUpdateRate seconds, not every frame.
         if (fighter != null && Time.time - lastDetectionUpdate > detectionUpdateRate)
         {
-            List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.Both, fighter.radarRange);
+            List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.All, fighter.radarRange);
             List<GameObject> detectedGameObject = detected.Where(target => target != null && Airfoil.IsAirTarget(target.gameObject)).Select((target) => target.gameObject).ToList();
 
             RefreshDetectedReticles(detectedReticlePrefab, detectedGameObject, detectedReticles);
@@ -539,7 +539,7 @@ public class FlightController : MonoBehaviour
         bool airToAir = fighter.currentWeaponInfo.guidanceAspect == GuidanceAspect.Air;
 
         // Add from previously targetted
-        List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.Both, fighter.radarRange);
+        List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.All, fighter.radarRange);
         // Once the previous-target list covers all but one detected target, it is cleared so
         // cycling wraps round instead of running out.
         if (detected != null && previousTargets != null && previousTargets.Count >= detected.Count - 1)

@@ -100,7 +100,7 @@ public class Loadout {
 	/// A loadout slot of None accepts any item type; otherwise the types must match.
 	/// </summary>
 	public static bool isValidForSlot(AircraftSlot itemSlot, AircraftSlot loadoutSlot) {
-		if (loadoutSlot == AircraftSlot.None || loadoutSlot == itemSlot) {
+		if (loadoutSlot == AircraftSlot.Any || loadoutSlot == itemSlot) {
 			return true;
 		}
 		return false;

@@ -21,6 +21,6 @@ public class LocalScreenShake : MonoBehaviour {
 	}
 
 	void DoShake(float magnitude) {
-
+		Camera.main.GetComponent<Shake>().DoEffect(magnitude);
 	}
 }

@@ -62,7 +62,7 @@ public class Server : MonoBehaviour {
 
             // Players are numbered from 1 in arrival order, so the first spawn gets number 1.
             Fighter newPlayer = AirbaseSpawner.SpawnFighter(loadout.aeroPrefab, spawnPosition, spawnRotation, 
-                players.Count + 1, loadout);
+                players.Count + 1, loadout, null);
 
             Director.Instance.SetupPlayerFighter(tempSpawnPoint, null, newPlayer);
 

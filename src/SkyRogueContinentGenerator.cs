@@ -191,20 +191,7 @@ public class SkyRogueContinentGenerator : MonoBehaviour
 	// Draws a grayscale texture from a float map where values are any value.
 	public Texture2D DrawGridOnTexture(float[,] grid)
 	{
-		Texture2D texture = new Texture2D(width, height, TextureFormat.RGB24, false);
-		texture.filterMode = FilterMode.Point;
-		for(int y = 0; y < grid.GetLength(1); y++)
-		{
-			for(int x = 0; x < grid.GetLength(0); x++)
-			{
-				// Values above 1 are capped, and negative values are left as they are.
-				float fade = Mathf.Min(grid[x,y], 1);
-				// height map is always 0-1, normalized
-				texture.SetPixel(x,y, new Color(fade, fade, fade, fade));
-			}
-		}
-		texture.Apply();
-		return texture;
+		return Utils.DrawGridOnTexture(grid);
 	}
 
 	public Texture2D DrawTerrainOnTexture()

@@ -163,7 +163,7 @@ public class Telemetry : MonoBehaviour
 		{
 			fighter.currentWeaponInfo.UpdateData();
 			
-			WeaponInfo weaponInfo = fighter.currentWeaponInfo;
+			WeaponDescription weaponInfo = fighter.currentWeaponInfo;
 			float reloadPercent = weaponInfo.reloadPercent;
 			reload.localPosition = Vector3.Lerp(Vector3.zero, Vector3.right * -0.275f, reloadPercent);
 			

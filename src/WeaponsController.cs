@@ -163,7 +163,7 @@ public class WeaponsController : MonoBehaviour
         // refresh queries radar and rebuilds lists.
         if (fighter != null && Time.time - lastDetectionUpdate > detectionUpdateRate)
         {
-            List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.Both, fighter.radarRange);
+            List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.All, fighter.radarRange);
 
             // Only air targets get detection reticles; ground objects found by the same radar
             // query are filtered out.
@@ -186,7 +186,7 @@ public class WeaponsController : MonoBehaviour
 
         bool targetGround = fighter.currentWeaponInfo.guidanceAspect == GuidanceAspect.Ground;
         bool targetAir = fighter.currentWeaponInfo.guidanceAspect == GuidanceAspect.Air;
-        List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.Both, fighter.radarRange);
+        List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.All, fighter.radarRange);
 
         // Once previous picks cover all but at most one detected object, the history is cleared so
         // cycling wraps around instead of running out of candidates.

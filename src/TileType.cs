@@ -1,0 +1,7 @@
+/// <summary>
+/// The kind of ground on an overworld map tile.
+/// </summary>
+public enum TileType
+{
+	Grass,
+}

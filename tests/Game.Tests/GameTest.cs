@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+	/// <summary>
+	/// Every test starts from an empty world, fresh input and its own data folder (saves, mods,
+	/// PlayerPrefs).
+	/// </summary>
+	public abstract class GameTest : IDisposable
+	{
+		protected readonly string dataFolder;
+
+		protected GameTest()
+		{
+			Engine.Reset();
+			InControl.InputManager.Reset();
+			Network.Disconnect();
+			Application.quitRequested = false;
+			Time.timeScale = 1f;
+			dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), "Data");
+			Directory.CreateDirectory(dataFolder);
+			Application.dataPath = dataFolder;
+			Debug.lines.Clear();
+		}
+
+		public virtual void Dispose()
+		{
+			Engine.Reset();
+			Directory.Delete(Path.GetDirectoryName(dataFolder), true);
+		}
+	}
+}
