@@ -433,6 +433,8 @@ public class AIFlyer : MonoBehaviour
     void OnAICommandFollow(Transform leader) {
         behaviour = AIBehaviour.Follow;
         combatTarget = leader;
+        // Update only follows while a destination is set.
+        destination = leader.position;
     }
 
     void OnAICommandGoTo(Vector3 destinationPos) {

@@ -69,14 +69,13 @@ public class AStar
         }
 
         /// <summary>
-        /// The walk starts from the parent, so the path leaves out this node (the goal) and ends
-        /// with the start node.
+        /// Walks from this node (the goal) back to the start node.
         /// </summary>
         public List<Vector2> GetFullPath()
         {
             List<Vector2> path = new List<Vector2>();
 
-            Node p = this.parent;
+            Node p = this;
             while (p != null)
             {
                 path.Add(p.pos);

@@ -90,8 +90,7 @@ public class AeroDodge : MonoBehaviour
     void DoTwirl(float direction) {
         Transform graphics = owner.Find("graphics");
         Hashtable args = new Hashtable();
-        // The twirl lasts `rate` seconds, not dodgeTime.
-        args.Add("time", rate);
+        args.Add("time", dodgeTime);
 
         args.Add("amount", new Vector3(0f, 0f, 360f * -direction));
         args.Add("easetype", iTween.EaseType.easeOutCubic);

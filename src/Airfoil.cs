@@ -215,8 +215,9 @@ public class Airfoil : MonoBehaviour
 
 	void FixedUpdate ()
     {
-        // With no input this frame, throttle eases back to 1 and snaps there within 0.01.
-        if(throttleDiff == 0f)
+        // With no input this frame, throttle eases back to 1 and snaps there within 0.01; cut
+        // engines stay cut.
+        if(throttleDiff == 0f && _throttle > 0)
         {
     		throttle = Mathf.Lerp(throttle, 1, Time.fixedDeltaTime * throttleChangeSpeed * 2);
 

@@ -95,7 +95,7 @@ public class Bullet : MonoBehaviour {
 		damageEvent.team = team;
 		damageEvent.bullet = this.gameObject;
 
-		if (alreadyHit == null && penetrates) {
+		if (alreadyHit == null && (penetrates || aoe)) {
 			alreadyHit = new List<GameObject>();
 		}
 

@@ -92,9 +92,11 @@ public class Director : MonoBehaviour
 		// unparents it.
 		fighter.transform.parent = spawnPoint;
 
+		// Every controller on the controls object takes the puppet: FlightController flies it,
+		// WeaponsController fires its weapons.
 		if (controls != null)
 		{
-			controls.SetPuppet(fighter.transform);
+			controls.SendMessage("SetPuppet", fighter.transform);
 		}
 		Camera.main.transform.parent.GetComponent<FlightCamera>().SetPuppet(fighter.transform);
 

@@ -193,7 +193,7 @@ public class Fighter : MonoBehaviour {
 		if(gameObject.CompareTag("Player")) {
 			
 			// turn off flight controls
-			var controller = GetComponent<FlightController>();
+			var controller = GetComponentInChildren<FlightController>();
 			if(controller != null) {
 				controller.enabled = false;
 			}
@@ -340,7 +340,7 @@ public class Fighter : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The parameter targets shadows the field; previousTargets is not read.
+	/// The parameter targets shadows the field; targets in previousTargets are skipped.
 	/// </summary>
 	public Transform GetLookTarget(Vector3 lookVec, List<Destroyable> targets, List<Destroyable> previousTargets) {
 		
@@ -357,6 +357,7 @@ public class Fighter : MonoBehaviour {
         int foundTargetOfLastIndex = 0;
         foreach(var target in targets) {
 			if(guidedTarget != target.transform 
+				&& !previousTargets.Contains(target)
 				&& target.currentHitPoints > 0
 				&& destroyable.team != target.team) {
 				

@@ -102,7 +102,7 @@ public class FlightCamera : MonoBehaviour {
 		// Throttle 1 gives scalar 1; throttle 1.5 with spring 0.5 gives 1.25, pulling the camera
 		// back 25%.
 		airspeedScalar++; // one for the original value.
-		offset.z = originalOffset.z * airspeedScalar;
+		offset = new Vector3(originalOffset.x, originalOffset.y, originalOffset.z * airspeedScalar);
 		
 		// update the FOV, unless we're going in reverse
 		if(pilotAirfoil.throttle > 0f) {

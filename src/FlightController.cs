@@ -540,9 +540,9 @@ public class FlightController : MonoBehaviour
 
         // Add from previously targetted
         List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.All, fighter.radarRange);
-        // Once the previous-target list covers all but one detected target, it is cleared so
-        // cycling wraps round instead of running out.
-        if (detected != null && previousTargets != null && previousTargets.Count >= detected.Count - 1)
+        // Once the previous-target list covers every detected target, it is cleared so cycling
+        // wraps round instead of running out.
+        if (detected != null && previousTargets != null && previousTargets.Count >= detected.Count)
         {
             previousTargets.Clear();
         }
@@ -667,6 +667,7 @@ public class FlightController : MonoBehaviour
             GuidanceAspect oldAspect = fighter.currentWeaponInfo.guidanceAspect;
 
             fighter.currentWeaponInfo = fighter.weaponInfos[activeWeaponGroup];
+            fighter.SendMessage("OnSwitchedWeapon", fighter.currentWeaponInfo);
 
             GuidanceAspect newAspect = fighter.currentWeaponInfo.guidanceAspect;
 

@@ -7,10 +7,10 @@ using UnityEngine;
      private bool revertFogState = false;
 
      void OnPreRender() {
+         // Records the prior global state so OnPostRender can put it back for other cameras.
+         revertFogState = RenderSettings.fog;
 		// only changes state if there is a change
          if (enableFog != RenderSettings.fog) {
-             // Records the prior global state so OnPostRender can put it back for other cameras.
-             revertFogState = RenderSettings.fog;
              RenderSettings.fog = enableFog;
          }
      }

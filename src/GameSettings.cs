@@ -36,7 +36,6 @@ public class GameSettings {
 	}
 
 	public static void LoadSettingsFromFile(){
-		// Saved options are read only while options is null; the field starts out non-null.
 		if (options == null) {
 			options = GameOptions.Load();
 		}

@@ -27,13 +27,13 @@ public class HUDWeaponWheel : MonoBehaviour
             Vector2 wheelpos = FlightController.GetMouseStickRaw();
 
             // Up is 1, right 2, down 3, left 4. The mouse must pass 0.5 on the dominant axis.
-            if (wheelpos.y > 0.5f && wheelpos.y > wheelpos.x)
+            if (wheelpos.y > 0.5f && wheelpos.y > Mathf.Abs(wheelpos.x))
                 selectedSlot = 1;
-            else if (wheelpos.x > 0.5f && wheelpos.x > wheelpos.y)
+            else if (wheelpos.x > 0.5f && wheelpos.x > Mathf.Abs(wheelpos.y))
                 selectedSlot = 2;
-            else if (wheelpos.y < -0.5f && wheelpos.y < wheelpos.x)
+            else if (wheelpos.y < -0.5f && wheelpos.y < -Mathf.Abs(wheelpos.x))
                 selectedSlot = 3;
-            else if (wheelpos.x < -0.5f && wheelpos.x < wheelpos.y)
+            else if (wheelpos.x < -0.5f && wheelpos.x < -Mathf.Abs(wheelpos.y))
                 selectedSlot = 4;
         }
         else

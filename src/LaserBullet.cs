@@ -67,7 +67,7 @@ public class LaserBullet : MonoBehaviour {
 		Ray hitRay = new Ray(transform.position, transform.forward);
 		RaycastHit hit;
 		bool didHit;
-		didHit = Physics.SphereCast(hitRay, beamRadius, out hit, bullet.range, LayerMask.NameToLayer("Bullets"));
+		didHit = Physics.SphereCast(hitRay, beamRadius, out hit, bullet.range, ~(1 << LayerMask.NameToLayer("Bullets")));
 		if (didHit) {
 			// Reuses the bullet's trigger handler so beam hits apply damage the same way as
 			// projectiles.

@@ -10,11 +10,21 @@ public class MissionDirector : MonoBehaviour {
 	public int currentTaskIndex = 0;
 
 	public float taskInterimTime = 1f;
+	bool begun;
 
 	// Use this for initialization
 	void Start () {
 		// A saved index beyond the list would fail in OnMissionBegin.
 		currentTaskIndex = PlayerPrefs.GetInt("Tutorial_currentTaskIndex", 0);
+	}
+
+	// Sent to the Director's object when the player's fighter leaves the catapult: the tutorial
+	// starts once the player is flying, and only on the first launch of the level.
+	void OnBeginMusic() {
+		if (!begun) {
+			begun = true;
+			OnMissionBegin();
+		}
 	}
 
 	public void OnMissionBegin() {

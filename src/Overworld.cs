@@ -113,7 +113,8 @@ public class Overworld : MonoBehaviour {
         //DEBUG
         if(Input.GetKeyDown(KeyCode.F2))
         {        
-		    string world = "/world_" + Random.seed + "/world.json";
+		    // The continent's own seed, as its maps are saved under that folder.
+		    string world = "/world_" + continentGen.data.seed + "/world.json";
             continentGen.SaveToFile(world);
             PlayerPrefs.SetString("worldFile", world);
         }
@@ -275,9 +276,10 @@ public class Overworld : MonoBehaviour {
     
     public static Vector2 WorldToHexPosition(Vector3 input, Vector2 chunkSize)
     {
-        // Rounding maps a position back to the nearest cell index without undoing the half-chunk
-        // row shift.
-        Vector2 indices = new Vector2(Mathf.Round(input.x / chunkSize.x), Mathf.Round(input.z / chunkSize.y));
+        // Rounding maps a position back to the nearest cell index, after undoing the half-chunk
+        // shift of even rows.
+        float row = Mathf.Round(input.z / chunkSize.y);
+        Vector2 indices = new Vector2(Mathf.Round(input.x / chunkSize.x - (row % 2 == 0f ? 0.5f : 0f)), row);
         return indices;
     }
 }

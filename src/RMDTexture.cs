@@ -5,10 +5,11 @@ public class RMDTexture : MonoBehaviour {
 //RMDTexture: Random Midpoint Displacement
 	float mapSize=64.0f; //Size of the map geometry.
 	float height=1.0f; //Max height of the gemometry.
-	int mapIterations=4; //The amound of times the function iterates.
+	int mapIterations=5; //The amound of times the function iterates.
 
 	void Start () {
-		// The constructor sets iterations to log2(64) = 6; the next line replaces it with 4.
+		// The constructor sets iterations to log2(64) = 6; the next line replaces it with 5, which
+		// gives 4 * 4^5 = 64 * 64 vertices, one per pixel.
 		RMDMap myMap = new RMDMap(mapSize, height, false);
 		myMap.totalIterations=mapIterations;
 		Vector3[] myVertices = myMap.generateMap();

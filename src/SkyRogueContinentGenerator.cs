@@ -162,9 +162,9 @@ public class SkyRogueContinentGenerator : MonoBehaviour
 	
 	public void SaveToFile(string filename) 
 	{
-		// A new record replaces the loaded one, so its time value is reset to 0.
-		data = new ContinentData();
-		data.seed = UnityEngine.Random.seed;
+		// A new record replaces the loaded one, so its time value is reset to 0; it keeps the seed
+		// the continent was made from.
+		data = new ContinentData { seed = data.seed };
 
 		MapData heightData = new MapData();
 		heightData.width = width;
@@ -183,8 +183,6 @@ public class SkyRogueContinentGenerator : MonoBehaviour
 		data.siteFiles = siteFilenames;
 
 		data.SaveToFile(filename);
-		// Files are written under a folder named after the current Random.seed, which can differ
-		// from the seed the world was built with.
 		data.SaveMapsToFile(texture, tempTex, moistTex);
 	}
 

@@ -32,7 +32,7 @@ public class SkyRogueKeyboardProfile : CustomInputDeviceProfile
 			new InputControlMapping { Handle = "Weapon 3", Target = InputControlType.DPadDown, Source = KeyCodeButton(KeyCode.Alpha3) },
 			new InputControlMapping { Handle = "Weapon 4", Target = InputControlType.DPadLeft, Source = KeyCodeButton(KeyCode.Alpha4) },
 			new InputControlMapping { Handle = "Track Target", Target = InputControlType.RightStickButton, Source = KeyCodeButton(KeyCode.R) },
-			new InputControlMapping { Handle = "Pause", Target = InputControlType.Start, Source = KeyCodeButton(KeyCode.Escape) },
+			new InputControlMapping { Handle = "Pause", Target = InputControlType.Start, Source = KeyCodeButton(KeyCode.Pause) },
 		};
 
 		AnalogMappings = new InputControlMapping[]

@@ -36,8 +36,9 @@ public class SkyRoguePlayer : MonoBehaviour {
 			}
 		}
 
+		// Start is also a Command control, so the press that pauses must not quit as well.
 		//if we haven't died, try to quit.
-		if (!Director.Instance.gameOver) {
+		else if (!Director.Instance.gameOver) {
 			Director.Instance.TryQuit();
 		}
 	}

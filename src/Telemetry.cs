@@ -316,13 +316,6 @@ public class Telemetry : MonoBehaviour
 		List<Destroyable> radarContacts = fighter.GetDetected(GuidanceAspect.Air, fighter.radarRange);
 		List<GameObject> newArrowDetected = radarContacts.Select(d => d.gameObject).ToList();
 		UpdateDetectedArrows(detectedArrowPrefab, newArrowDetected, incomingDetected);
-
-		// The first radar contact replaces the guided target every frame, so a target set anywhere
-		// else is overwritten while anything is detected.
-		if (radarContacts.Count > 0)
-		{
-			fighter.guidedTarget = radarContacts[0].transform;
-		}
 	}
 	
 	public static bool PointInViewport(Camera cam, Vector3 worldPoint)

@@ -41,8 +41,6 @@ public class TutorialDialog : MonoBehaviour
 
 			StartCoroutine(TweenOut(dialogBox));
 
-			Invoke ("OnFinished", 0.5f);
-
 		}
 
 	}
@@ -94,6 +92,8 @@ public class TutorialDialog : MonoBehaviour
 		display.position = originalPos;
 
 		display.gameObject.SetActive(false);
+
+		OnFinished();
 
 	}
 

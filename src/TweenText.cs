@@ -68,9 +68,9 @@ public class TweenText : MonoBehaviour
 
 	IEnumerator TweenTextOut(Transform display, float time)
 	{
-		// This stores the position 3 units to the left of the start; once the slide-out ends the
-		// display is parked there, hidden, ready to slide in again.
-		Vector3 originalPos = display.position + (Vector3.right * -3);
+		// Once the slide-out ends the display is parked, hidden, where it started, ready to slide
+		// in again.
+		Vector3 originalPos = display.position;
 		iTween.MoveTo(display.gameObject, display.position + (Vector3.right * 3), time);
 		yield return new WaitForSeconds(time);
 		display.position = originalPos;

@@ -133,7 +133,7 @@ public class VehicleController : MonoBehaviour
 		}
 		
 		// Inversion is applied after the source is chosen, so it affects mouse and stick alike.
-		if (PlayerPrefs.GetInt("Input_invertX", 0) >= 1) {
+		if (GameSettings.options.invertX) {
 			stick.x *= -1;
 		}
 		

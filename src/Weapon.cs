@@ -101,8 +101,9 @@ public class Weapon : MonoBehaviour
 
     Bullet FireAt(Vector3 aimPos)
     {
-		// rate is the minimum seconds between shots, not shots per second.
-		if (Time.time - lastShotTime < rate || clipSize <= 0) {
+		// rate is the minimum seconds between shots, not shots per second; finite ammo that has
+		// run out stops firing.
+		if (Time.time - lastShotTime < rate || clipSize <= 0 || ammo == 0) {
             return null;
         }
 

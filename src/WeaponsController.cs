@@ -188,9 +188,9 @@ public class WeaponsController : MonoBehaviour
         bool targetAir = fighter.currentWeaponInfo.guidanceAspect == GuidanceAspect.Air;
         List<Destroyable> detected = fighter.GetDetected(GuidanceAspect.All, fighter.radarRange);
 
-        // Once previous picks cover all but at most one detected object, the history is cleared so
-        // cycling wraps around instead of running out of candidates.
-        if (detected != null && previousTargets != null && previousTargets.Count >= detected.Count - 1)
+        // Once previous picks cover every detected object, the history is cleared so cycling wraps
+        // around instead of running out of candidates.
+        if (detected != null && previousTargets != null && previousTargets.Count >= detected.Count)
         {
             previousTargets.Clear();
         }
@@ -312,6 +312,7 @@ public class WeaponsController : MonoBehaviour
             GuidanceAspect currentAspect = fighter.currentWeaponInfo.guidanceAspect;
 
             fighter.currentWeaponInfo = fighter.weaponInfos[activeWeaponGroup];
+            fighter.SendMessage("OnSwitchedWeapon", fighter.currentWeaponInfo);
 
             GuidanceAspect newAspect = fighter.currentWeaponInfo.guidanceAspect;
 

@@ -22,6 +22,8 @@ public class OverworldController : MonoBehaviour
 	
 	// Use this for initialization
 	void Start () {
+		// OnSaveGame writes data: load the character, or start a new one.
+		data = newCharacter ? new CharacterData() : SerializedData.BaseData.LoadFromFile<CharacterData>(characterFile);
 		GameObject fadeIn = Resources.Load("Effects/effect_fullscreenfade_fromblack") as GameObject;
 		GameObject.Instantiate(fadeIn, Vector3.zero, Quaternion.identity);
 		dayNight.OnTick(0f);

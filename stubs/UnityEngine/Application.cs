@@ -32,10 +32,8 @@ namespace UnityEngine
 		// Not in Unity: the setter is a host hook (default: Data under the working directory).
 		public static string dataPath { get; set; } = Path.Combine(Environment.CurrentDirectory, "Data");
 
-		public static bool isEditor
-		{
-			get { return false; }
-		}
+		// Not in Unity: the setter is a host hook (default: a built player, not the editor).
+		public static bool isEditor { get; set; }
 
 		public static RuntimePlatform platform
 		{

@@ -68,6 +68,7 @@ namespace UnityEngine
 			RunInvokes();
 			ResumeCoroutines(null);
 			CallAll("LateUpdate");
+			RenderCameras();
 			CallAll("OnGUI");
 			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			Input.EndFrame();
@@ -290,11 +291,34 @@ namespace UnityEngine
 
 		static void CallAll(string message)
 		{
-			foreach (MonoBehaviour mb in LiveBehaviours())
+			// As Unity: a behaviour enabled during this pass gets the message from the next pass on.
+			foreach (MonoBehaviour mb in LiveBehaviours().FindAll(IsLive))
 			{
 				if (mb.started && IsLive(mb) && Methods(mb.GetType(), message).Length > 0)
 				{
 					CallMethod(mb, message, null, false);
+				}
+			}
+		}
+
+		// As Unity: each enabled camera renders after LateUpdate, lowest depth first, and the
+		// scripts on it get OnPreRender before and OnPostRender after.
+		static void RenderCameras()
+		{
+			List<Camera> cameras = new List<Camera>(Camera.allCameras);
+			cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+			foreach (Camera cam in cameras)
+			{
+				foreach (string message in new string[] { "OnPreRender", "OnPostRender" })
+				{
+					foreach (Component c in cam.gameObject.components.ToArray())
+					{
+						MonoBehaviour mb = c as MonoBehaviour;
+						if (mb != null && mb.started && IsLive(mb) && Methods(mb.GetType(), message).Length > 0)
+						{
+							CallMethod(mb, message, null, false);
+						}
+					}
 				}
 			}
 		}

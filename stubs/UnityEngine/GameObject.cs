@@ -114,7 +114,7 @@ namespace UnityEngine
 					AddComponent(required);
 				}
 			}
-			Component component = (Component)Activator.CreateInstance(componentType, true);
+			Component component = Cloner.Create(componentType);
 			Attach(component);
 			if (!constructing && inScene && activeInHierarchy)
 			{

@@ -259,7 +259,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+				Component copy = Create(c.GetType());
 				clone.Attach(copy);
 				map[c] = copy;
 			}
@@ -269,6 +269,37 @@ namespace UnityEngine
 			}
 			clone.constructing = false;
 			return clone;
+		}
+
+		/// <summary>A new component whose serialized fields hold what Unity's serializer gives them: empty arrays, lists and strings, new serializable objects.</summary>
+		internal static Component Create(Type type)
+		{
+			Component component = (Component)Activator.CreateInstance(type, true);
+			for (Type t = type; t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (field.GetValue(component) != null || field.IsNotSerialized || field.IsInitOnly || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
+						|| !IsSerializable(field.FieldType) || typeof(Object).IsAssignableFrom(field.FieldType))
+					{
+						continue;
+					}
+					Type f = field.FieldType;
+					if (f == typeof(string))
+					{
+						field.SetValue(component, "");
+					}
+					else if (f.IsArray)
+					{
+						field.SetValue(component, Array.CreateInstance(f.GetElementType(), 0));
+					}
+					else if (!f.IsValueType && f.GetConstructor(Type.EmptyTypes) != null)
+					{
+						field.SetValue(component, Activator.CreateInstance(f));
+					}
+				}
+			}
+			return component;
 		}
 
 		static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
@@ -303,7 +334,7 @@ namespace UnityEngine
 			}
 			if (type.IsArray)
 			{
-				return IsSerializable(type.GetElementType());
+				return type.GetArrayRank() == 1 && IsSerializable(type.GetElementType());
 			}
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
 			{
@@ -328,7 +359,7 @@ namespace UnityEngine
 				return map.TryGetValue((Object)value, out mapped) ? mapped : value;
 			}
 			Array array = value as Array;
-			if (array != null)
+			if (array != null && array.Rank == 1)
 			{
 				Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
 				for (int i = 0; i < array.Length; i++)

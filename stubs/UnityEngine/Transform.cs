@@ -272,6 +272,7 @@ namespace UnityEngine
 			rotation = turn * rotation;
 		}
 
+		// As Unity's obsolete overload: the angle is in radians.
 		public void RotateAround(Vector3 axis, float angle)
 		{
 			Rotate(axis, angle, Space.World);

@@ -5,10 +5,11 @@ namespace Calnolor.Data
 	/* Saves continents out in chunks. */
 	public class ChunkData : MapData
 	{
+		// Not readonly: LitJson writes public static fields too and sets them again on load.
 		/// <summary>
 		/// Format arguments: root, x, y, kind; for example root/chunks/2_3_height.png.
 		/// </summary>
-		public static readonly string baseFormat = "{0}chunks/{1}_{2}_{3}.png";
+		public static string baseFormat = "{0}chunks/{1}_{2}_{3}.png";
 		
 		public ContinentData continent;
 

@@ -14,11 +14,12 @@ namespace Calnolor.Data
 		/// </summary>
 		public List<string> siteFiles;
 
+		// Not readonly: LitJson writes public static fields too and sets them again on load.
 		/// <summary>
 		/// Every path depends on seed, so changing the seed after saving points to a different
 		/// folder.
 		/// </summary>
-		public static readonly string baseFormat = "./world_{0}/{1}";
+		public static string baseFormat = "./world_{0}/{1}";
 
 		// Called AFTER seed is set.
 		public string heightMapFile {
