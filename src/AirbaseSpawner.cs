@@ -65,6 +65,8 @@ public class AirbaseSpawner : MonoBehaviour
         // Launch to patrol
         if(spawnRate > 0f && Time.time - lastSpawnTime >= spawnRate)
         {
+            // Lost fighters no longer count as on patrol.
+            launched.RemoveAll(IsNull);
             // Once patrol is full, the same spawn tick is used to scramble.
             if(launched.Count < patrolCount)
             {

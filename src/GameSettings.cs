@@ -36,8 +36,6 @@ public class GameSettings {
 	}
 
 	public static void LoadSettingsFromFile(){
-		if (options == null) {
-			options = GameOptions.Load();
-		}
+		options = GameOptions.Load();
 	}
 }

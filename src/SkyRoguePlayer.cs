@@ -36,9 +36,8 @@ public class SkyRoguePlayer : MonoBehaviour {
 			}
 		}
 
-		// Start is also a Command control, so the press that pauses must not quit as well.
 		//if we haven't died, try to quit.
-		else if (!Director.Instance.gameOver) {
+		if (!Director.Instance.gameOver) {
 			Director.Instance.TryQuit();
 		}
 	}

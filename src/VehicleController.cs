@@ -137,7 +137,7 @@ public class VehicleController : MonoBehaviour
 			stick.x *= -1;
 		}
 		
-		if (PlayerPrefs.GetInt("Input_invertY", 0) >= 1) {
+		if (GameSettings.options.invertY) {
 			stick.y *= -1;
 		}
 		

@@ -69,10 +69,10 @@ public class WeaponSpawner : MonoBehaviour
 			foreach (Transform hardpoint in data.root)
 			{
                 //Clears out any prefabs in the editor
-                foreach (Transform child in hardpoint) {
+                while (hardpoint.childCount > 0) {
                     // DestroyImmediate clears old weapons at once, so re-spawning a loadout never
                     // leaves two weapons on one hardpoint.
-                    DestroyImmediate(child.gameObject);
+                    DestroyImmediate(hardpoint.GetChild(0).gameObject);
                 }
 
                 if (data.weaponPrefab == null)

@@ -444,6 +444,8 @@ public static class Scenes
 		controls.incomingReticlePrefab = k.incomingReticle;
 		controls.friendlyReticlePrefab = k.detectedReticle;
 		controls.weaponWheel = wheel;
+		// WeaponsController beside it picks the targets.
+		controls.canTarget = false;
 		Telemetry telemetry = go.AddComponent<Telemetry>();
 		telemetry.cam = cam;
 		telemetry.template = gauges;

@@ -7,6 +7,7 @@
 //   buttons, KeyCode.Joystick{n}Button{b}:
 //     0 Action1, 1 Action2, 2 Action3, 3 Action4, 4 LeftBumper, 5 RightBumper, 6 Back, 7 Start,
 //     8 LeftStickButton, 9 RightStickButton, 10 DPadUp, 11 DPadDown, 12 DPadLeft, 13 DPadRight
+//   Command is the Back button (the game pauses on Start and quits on Command).
 // Devices: the joysticks in slot order, then one device per CustomInputDeviceProfile subclass found in the loaded
 // assemblies (the game's SkyRogueKeyboardProfile: the keyboard device), as InControl's profile auto-discovery.
 // A control is pressed when |value| > 0.5; WasPressed/WasReleased are the edges between two frames.
@@ -210,7 +211,7 @@ namespace InControl
 				control.UpdateWithValue(ReadValue(control.Target));
 				used |= control.HasChanged && control.Value != 0f;
 			}
-			bool command = GetControl(InputControlType.Start).IsPressed || GetControl(InputControlType.Back).IsPressed;
+			bool command = GetControl(InputControlType.Back).IsPressed;
 			GetControl(InputControlType.Command).UpdateWithValue(command ? 1f : 0f);
 
 			bool any = false;

@@ -593,9 +593,10 @@ namespace UnityEngine
 		{
 			Vector3 m = origin - centre;
 			float b = Vector3.Dot(m, dir), c = m.sqrMagnitude - r * r;
+			// As Unity: a cast that starts inside (overlapping) a collider does not detect it.
 			if (c <= 0f)
 			{
-				return 0f;
+				return -1f;
 			}
 			float disc = b * b - c;
 			if (b > 0f || disc < 0f)
@@ -627,7 +628,8 @@ namespace UnityEngine
 					return -1f;
 				}
 			}
-			return tMin;
+			// Starting inside the box: not detected, as above.
+			return tMin > 0f ? tMin : -1f;
 		}
 	}
 }

@@ -275,7 +275,7 @@ namespace UnityEngine
 		// As Unity's obsolete overload: the angle is in radians.
 		public void RotateAround(Vector3 axis, float angle)
 		{
-			Rotate(axis, angle, Space.World);
+			Rotate(axis, angle * Mathf.Rad2Deg, Space.World);
 		}
 
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)

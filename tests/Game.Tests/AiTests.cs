@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,7 @@ namespace Game.Tests
 		public override void Dispose()
 		{
 			Application.isEditor = false;
+			Scenes.RegisterLevels();
 			base.Dispose();
 		}
 
@@ -34,6 +36,13 @@ namespace Game.Tests
 			return fighter.GetComponentInChildren<AIFlyer>();
 		}
 
+		static Fighter Plane(Scenes.Kit kit, Vector3 position, Vector3 heading, int team)
+		{
+			Fighter fighter = AirbaseSpawner.SpawnFighter(kit.fighter, position, Quaternion.LookRotation(heading), team, null, null);
+			fighter.rigidbody.velocity = heading * 30f;
+			return fighter;
+		}
+
 		[Fact]
 		public void A1_AIPilotFightsFollowsGoesAndPullsUp()
 		{
@@ -41,10 +50,8 @@ namespace Game.Tests
 			Scenes.TeamColours();
 			Scenes.CameraRig();
 			Scenes.DirectorObject();
-			Fighter enemy = AirbaseSpawner.SpawnFighter(kit.fighter, new Vector3(100f, 500f, 400f), Quaternion.identity, 1, null, null);
-			enemy.rigidbody.velocity = Vector3.forward * 30f;
-			Fighter leader = AirbaseSpawner.SpawnFighter(kit.fighter, new Vector3(-600f, 500f, 0f), Quaternion.identity, 2, null, null);
-			leader.rigidbody.velocity = Vector3.forward * 30f;
+			Fighter enemy = Plane(kit, new Vector3(100f, 500f, 400f), Vector3.forward, 1);
+			Fighter leader = Plane(kit, new Vector3(-600f, 500f, 0f), Vector3.forward, 2);
 			AIFlyer pilot = Pilot(kit, new Vector3(0f, 500f, 0f), 2);
 			Transform plane = pilot.puppet;
 			ShotLog log = plane.gameObject.AddComponent<ShotLog>();
@@ -117,13 +124,6 @@ namespace Game.Tests
 			Engine.Run(5f);
 			Assert.True((unit.transform.position - new Vector3(2.5f, 5f, 0f)).magnitude < 0.35f, unit.transform.position.ToString());
 			Assert.Empty(ground.path);
-		}
-
-		static Fighter Plane(Scenes.Kit kit, Vector3 position, Vector3 heading, int team)
-		{
-			Fighter fighter = AirbaseSpawner.SpawnFighter(kit.fighter, position, Quaternion.LookRotation(heading), team, null, null);
-			fighter.rigidbody.velocity = heading * 30f;
-			return fighter;
 		}
 
 		[Fact]
@@ -207,20 +207,368 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void A5_PlayerLandsAndReachesTheMenu()
+		{
+			Scenes.Kit kit = Scenes.Assets();
+			Scenes.TeamColours();
+			FlightCamera rig = Scenes.CameraRig();
+			Director director = Scenes.DirectorObject();
+			FlightController controls = Scenes.FlightControls(rig.GetComponentInChildren<Camera>(), director.GetComponent<SkyRoguePlayer>().pausedScreen);
+			GameObject home = (GameObject)Object.Instantiate(kit.home, new Vector3(0f, 300f, 0f), Quaternion.identity);
+			// The kit's airbase has no platform animation; the scene's has a tilt clip.
+			AnimationClip tilt = new AnimationClip();
+			tilt.length = 2f;
+			home.AddComponent<Animation>().AddClip(tilt, "airbase_platform_tilt");
+			Transform spawnPoint = home.transform.Find("spawnpoint");
+			director.menuChooser = Scenes.MenuRoot(spawnPoint, controls);
+			director.menuChooser.gameObject.SetActive(false);
+			Loadout loadout = kit.fighter.GetComponent<WeaponSpawner>().GetCurrentLoadout();
+			loadout.aeroPrefab = kit.fighter;
+
+			// The Director's launch tilts the platform of the airbase owning the spawn point.
+			director.OnLaunchPlayer(spawnPoint, controls, loadout);
+			Fighter player = director.player;
+			Engine.Step();
+			Assert.True(home.animation["airbase_platform_tilt"].enabled);
+			Engine.Run(8f);
+			Assert.True(controls.enabled);
+
+			// Level and slow, it flies into the landing trigger.
+			Transform landing = home.transform.Find("landing");
+			player.transform.position = landing.position - Vector3.forward * 15f;
+			player.transform.rotation = Quaternion.identity;
+			player.rigidbody.velocity = Vector3.forward * 20f;
+			Engine.Run(0.5f);
+			Assert.True(player.isLanding);
+			Assert.False(player.GetComponent<Airfoil>().enabled);
+			Assert.False(controls.enabled);
+
+			Engine.Run(5f);
+			Assert.True(director.menuChooser.gameObject.activeSelf);
+			Assert.True(player == null);
+			Assert.Null(controls.transform.parent);
+		}
+
+		[Fact]
+		public void A6_SpawnersPlaceHostilesAndWingmen()
+		{
+			Scenes.Kit kit = Scenes.Assets();
+			Scenes.TeamColours();
+			FlightCamera rig = Scenes.CameraRig();
+			Director director = Scenes.DirectorObject();
+			FlightController controls = Scenes.FlightControls(rig.GetComponentInChildren<Camera>(), director.GetComponent<SkyRoguePlayer>().pausedScreen);
+			GameObject sites = new GameObject("sites");
+			GameObject random = new GameObject("random");
+			random.SetActive(false);
+			random.transform.parent = sites.transform;
+			random.transform.position = new Vector3(100f, 0f, 100f);
+			RandomSpawner spawner = random.AddComponent<RandomSpawner>();
+			// The weight makes the friendly airbase the pick; it comes out hostile.
+			spawner.possiblePrefabs = new[] { kit.tower, kit.home };
+			spawner.weights = new[] { 0f, 1f };
+			random.SetActive(true);
+			GameObject wing = new GameObject("wing");
+			wing.SetActive(false);
+			WingmanSpawner wingmen = wing.AddComponent<WingmanSpawner>();
+			wingmen.playerControls = controls.GetComponent<PlayerControls>();
+			EnemyDescription wingman = new EnemyDescription();
+			wingman.prefab = kit.fighter;
+			wingman.aiPrefab = kit.aiPilot;
+			wingmen.descriptions = new[] { wingman, wingman };
+			wing.SetActive(true);
+
+			Engine.Step();
+			Assert.True(random == null && wing == null);
+			Transform site = Assert.Single(sites.transform.Cast<Transform>());
+			Assert.Equal(2, site.GetComponent<Destroyable>().team);
+			Assert.Equal(new Vector3(100f, 0f, 100f), site.position);
+			Assert.NotNull(site.Find("landing"));
+			Fighter[] spawned = wingmen.playerControls.wingmen;
+			Assert.Equal(2, spawned.Length);
+			Assert.Equal(new Vector3(50f, 0f, -50f), spawned[1].transform.position - spawned[0].transform.position);
+			Assert.All(spawned, f => Assert.Equal(1, f.GetComponent<Destroyable>().team));
+			Assert.All(spawned, f => Assert.Same(f.transform, f.GetComponentInChildren<AIFlyer>().puppet));
+		}
+
+		[Fact]
+		public void A7_CommandCenterDownEndsTheIsland()
+		{
+			// The world level only records that it was built; this test builds its parts.
+			int built = 0;
+			Application.RegisterLevel("world", () => built++);
+			Application.LoadLevel("world");
+			Engine.Step();
+			Scenes.Kit kit = Scenes.Assets();
+			Scenes.TeamColours();
+			Scenes.CameraRig();
+			Director director = Scenes.DirectorObject();
+			GameObject center = (GameObject)Object.Instantiate(kit.commandCenter, new Vector3(0f, 0f, 2000f), Quaternion.identity);
+			Engine.Step();
+			Assert.Equal(1, director.playerData.islandNum);
+
+			center.SendMessage("OnDamage", new DamageEvent { damage = 5000, team = 1 });
+			Assert.True(director.gameOver);
+			Assert.Equal(2, PlayerProgress.Load().islandNum);
+
+			// After the delay the level reloads for island 2.
+			Engine.Run(director.nextIslandDelay);
+			Assert.Equal(2, built);
+			Assert.True(director == null);
+		}
+
+		static void Tap(KeyCode key)
+		{
+			Input.SetKey(key, true);
+			Engine.Step();
+			Input.SetKey(key, false);
+			Engine.Step();
+		}
+
+		static void Hold(string axis, float value, float seconds)
+		{
+			Input.SetAxis(axis, value);
+			Engine.Run(seconds);
+			Input.SetAxis(axis, 0f);
+		}
+
+		static void Kill(Component target, GameObject by)
+		{
+			target.SendMessage("OnDamage", new DamageEvent { damage = 100000, owner = by, team = 1 });
+		}
+
+		[Fact]
+		public void A8_Tutorial()
+		{
+			Scenes.RegisterLevels();
+			Application.LoadLevel("tutorial");
+			Engine.Step();
+			MissionDirector mission = Object.FindObjectOfType<MissionDirector>();
+			GameObject help = new GameObject("help");
+			help.SetActive(false);
+			TutorialDialog dialog = help.AddComponent<TutorialDialog>();
+			Transform box = new GameObject("box").transform;
+			box.parent = help.transform;
+			box.position = new Vector3(0f, 0f, 5f);
+			dialog.dialogBox = box;
+			help.SetActive(true);
+			Input.SetJoystickNames("Gamepad");
+
+			// The dialog slides in from the left; Action1 slides it out, puts it back hidden, and (at the menu) launches.
+			Engine.Run(0.5f);
+			Assert.True(box.position.x < 0f);
+			Engine.Run(1f);
+			Assert.Equal(new Vector3(0f, 0f, 5f), box.position);
+			Tap(KeyCode.Joystick1Button0);
+			Engine.Run(0.5f);
+			Assert.True(box.position.x > 0f);
+			Engine.Run(0.6f);
+			Assert.False(box.gameObject.activeSelf);
+			Assert.Equal(new Vector3(0f, 0f, 5f), box.position);
+			Assert.True(dialog == null);
+
+			// The tutorial starts when the player leaves the catapult.
+			Engine.Run(3.5f);
+			Fighter player = Director.Instance.player;
+			Airfoil airfoil = player.GetComponent<Airfoil>();
+			airfoil.yprSpeed = new Vector3(60f, 30f, 90f);
+			Assert.True(mission.missionScripts[0].enabled);
+			Engine.Run(2.5f);
+			// Move: climb, dive, bank left and right; each task ends with a 1 s pause and the next index is saved.
+			Hold("joystick 1 axis 1", -1f, 0.5f);
+			Hold("joystick 1 axis 1", 1f, 1f);
+			Hold("joystick 1 axis 1", -1f, 0.5f);
+			Hold("joystick 1 axis 0", -1f, 0.5f);
+			Hold("joystick 1 axis 0", 1f, 1f);
+			Hold("joystick 1 axis 0", -1f, 0.5f);
+			Next(mission, 1);
+			// Look: wiggle the stick.
+			for (int i = 0; i < 4; i++)
+			{
+				Hold("joystick 1 axis 0", i % 2 == 0 ? 1f : -1f, 0.1f);
+			}
+			Next(mission, 2);
+			// Throttle: from cruise down to the minimum.
+			Hold("joystick 1 axis 4", 1f, 1f);
+			Next(mission, 3);
+			// Target: Action1.
+			Tap(KeyCode.Joystick1Button0);
+			Next(mission, 4);
+			// Focus: the right stick button twice.
+			Tap(KeyCode.Joystick1Button9);
+			Tap(KeyCode.Joystick1Button9);
+			Next(mission, 5);
+			// Weapon: the rockets (d-pad right).
+			Tap(KeyCode.Joystick1Button13);
+			Next(mission, 6);
+			// Shoot: the drone put ahead of the player goes down and its wreck away.
+			Fighter drone = System.Array.Find(Object.FindObjectsOfType<Fighter>(), f => (f.transform.position - player.transform.position - new Vector3(0f, 100f, 700f)).magnitude < 100f);
+			Kill(drone, player.gameObject);
+			for (int i = 0; i < 40 && drone != null; i++)
+			{
+				Engine.Run(0.5f);
+			}
+			Next(mission, 7);
+			// Drones: every enemy aircraft down.
+			foreach (Destroyable target in Director.Instance.targets.ToArray())
+			{
+				if (target.team != 1 && target.GetComponent<Airfoil>() != null)
+				{
+					Kill(target, player.gameObject);
+				}
+			}
+			Next(mission, 8);
+			// Command: the command centre down.
+			Kill(Object.FindObjectOfType<CommandCenter>(), player.gameObject);
+			Next(mission, 9);
+			// End: land at home; the tutorial is done and its saved index back at the start.
+			Transform landing = GameObject.Find("home").transform.Find("landing");
+			player.transform.position = landing.position - Vector3.forward * 15f;
+			player.transform.rotation = Quaternion.identity;
+			player.rigidbody.velocity = Vector3.forward * 20f;
+			Engine.Run(1.5f);
+			Assert.Equal(1, PlayerPrefs.GetInt("TutorialComplete"));
+			Assert.Equal(0, PlayerPrefs.GetInt("Tutorial_currentTaskIndex"));
+			Assert.Contains("MISSION: mission complete!", Debug.lines);
+		}
+
+		static void Next(MissionDirector mission, int index)
+		{
+			Engine.Run(1.1f);
+			Assert.Equal(index, mission.currentTaskIndex);
+			Assert.Equal(index, PlayerPrefs.GetInt("Tutorial_currentTaskIndex"));
+			Assert.True(mission.missionScripts[index].enabled);
+		}
+
+		static Texture2D[] Palettes()
+		{
+			return new[] { new Texture2D(4, 4), new Texture2D(4, 4), new Texture2D(4, 4) };
+		}
+
+		// The level root: XmasSettings over the continent's SiteRenderer (not started here) and TeamSettings.
+		static XmasSettings Level(bool isXmas, Texture2D[] palettes, Texture2D[] holiday, FighterChooser chooser, GameObject santa)
+		{
+			GameObject root = new GameObject("Level");
+			root.SetActive(false);
+			XmasSettings xmas = root.AddComponent<XmasSettings>();
+			xmas.isXmas = isXmas;
+			xmas.teamPalettes = holiday;
+			xmas.fighterChooser = chooser;
+			xmas.santaFighter = santa;
+			GameObject sites = new GameObject("sites");
+			sites.transform.parent = root.transform;
+			SiteRenderer renderer = sites.AddComponent<SiteRenderer>();
+			renderer.enabled = false;
+			renderer.airPatrolPrefabs = new GameObject[2];
+			GameObject teams = new GameObject("teams");
+			teams.transform.parent = root.transform;
+			TeamSettings settings = teams.AddComponent<TeamSettings>();
+			settings.baseTeamMaterial = new Material(Shader.Find("Diffuse"));
+			settings.teamPalettes = palettes;
+			root.SetActive(true);
+			return xmas;
+		}
+
+		[Fact]
+		public void A9_TeamColoursAndChristmas()
+		{
+			Scenes.Kit kit = Scenes.Assets();
+			Scenes.DirectorObject();
+			FighterChooser chooser = Scenes.MenuRoot(new GameObject("spawn").transform, null).GetComponentInChildren<FighterChooser>();
+			GameObject santa = Scenes.Fighter("Santa", "SNT", 2, kit.gun, null, kit.explosion, kit.damageTrail);
+			Texture2D[] palettes = Palettes();
+			Texture2D[] holiday = Palettes();
+			bool today = System.DateTime.Now.Month == 12 && System.DateTime.Now.Day >= 24 && System.DateTime.Now.Day <= 25;
+
+			// Switched off (and not December 24-25): the setting removes itself and the usual palettes stay.
+			XmasSettings plain = Level(false, palettes, holiday, chooser, santa);
+			Engine.Step();
+			if (!today)
+			{
+				Assert.True(plain == null);
+				Assert.Same(palettes[2], TeamSettings.Instance.teamMaterials[2].mainTexture);
+				Assert.Equal(new[] { kit.fighter }, chooser.choicePrefabs);
+			}
+
+			// Switched on: Santa is the only air patrol and in the chooser; the teams wear the holiday palettes.
+			XmasSettings xmas = Level(true, palettes, holiday, chooser, santa);
+			Engine.Step();
+			Assert.True(xmas != null);
+			SiteRenderer sites = xmas.GetComponentInChildren<SiteRenderer>();
+			Assert.Equal(new[] { santa }, sites.airPatrolPrefabs);
+			Assert.Equal(1, sites.airPatrolCount);
+			Assert.Same(santa, chooser.choicePrefabs[0]);
+			TeamSettings teams = TeamSettings.Instance;
+			Assert.Same(xmas.GetComponentInChildren<TeamSettings>(), teams);
+			for (int team = 0; team < 3; team++)
+			{
+				Assert.Same(holiday[team], teams.teamMaterials[team].mainTexture);
+			}
+			GameObject fighter = (GameObject)Object.Instantiate(kit.fighter);
+			teams.SetTeamMaterial(fighter, 2);
+			Assert.Same(teams.teamMaterials[2], fighter.transform.Find("graphics").renderer.sharedMaterial);
+			Assert.NotSame(teams.teamMaterials[1], teams.teamMaterials[2]);
+		}
+
+		[Fact]
+		public void A10_ServerAndClientOnThisMachine()
+		{
+			Scenes.Kit kit = Scenes.Assets();
+			Scenes.TeamColours();
+			Scenes.CameraRig();
+			Director director = Scenes.DirectorObject();
+			Engine.Step();
+
+			// The debug menu (F10) starts the server: its seed becomes the shared one.
+			Tap(KeyCode.F10);
+			GUI.Click("SERVER");
+			Engine.Step();
+			Assert.True(Network.isServer);
+			int serverSeed = SkyRogueContinentGenerator.syncSeed;
+			Assert.Equal(serverSeed, Random.seed);
+
+			// The client, with a seed of its own, connects and is given the server's.
+			Random.seed = serverSeed + 1;
+			GUI.Click("CLIENT");
+			Engine.Step();
+			Assert.True(Network.isClient);
+			Assert.Contains("NETWORK [RPC] : SyncSeed " + serverSeed, Debug.lines);
+			Assert.Equal(serverSeed, Random.seed);
+			Assert.Equal(serverSeed, SkyRogueContinentGenerator.syncSeed);
+
+			// Spawn sends SpawnPlayer: the connected player's fighter appears at the spawn point.
+			Loadout loadout = kit.fighter.GetComponent<WeaponSpawner>().GetCurrentLoadout();
+			loadout.aeroPrefab = kit.fighter;
+			Transform spawnPoint = new GameObject("spawn").transform;
+			spawnPoint.position = new Vector3(0f, 500f, 0f);
+			NetworkPlayer client = Network.connections[0];
+			Server server = director.GetComponent<Server>();
+			server.Spawn(client, loadout, spawnPoint);
+			Fighter player = director.player;
+			Assert.Same(player.transform, server.players[client.guid]);
+			Assert.Equal("Player", player.tag);
+			Assert.Equal(1, player.GetComponent<Destroyable>().team);
+			Assert.NotEqual(NetworkViewID.unassigned, player.networkView.viewID);
+			Assert.Equal(spawnPoint.position, player.transform.position);
+			Engine.Run(4f);
+			Assert.True(player.transform.position.z > 10f);
+		}
+
+		[Fact]
 		public void A11_AnalyticsOutsideTheEditorOnly()
 		{
+			// The title screen starts the analytics and reports its start.
+			Scenes.RegisterLevels();
 			GoogleAnalyticsHelper.events.Clear();
 			Application.isEditor = true;
-			GameObject title = new GameObject("Title");
-			Stats.Init(title);
-			Stats.Event("game_test", "title", "start");
-			Assert.Null(title.GetComponent<GoogleAnalyticsHelper>());
+			Application.LoadLevel("title");
+			Engine.Step();
+			Assert.Null(Object.FindObjectOfType<GoogleAnalyticsHelper>());
 			Assert.Empty(GoogleAnalyticsHelper.events);
 
 			Application.isEditor = false;
-			Stats.Init(title);
-			Stats.Event("game_test", "title", "start");
-			Assert.NotNull(title.GetComponent<GoogleAnalyticsHelper>());
+			Application.LoadLevel("title");
+			Engine.Step();
+			Assert.NotNull(Object.FindObjectOfType<TitleMenu>().GetComponent<GoogleAnalyticsHelper>());
 			GoogleAnalyticsHelper.Event sent = Assert.Single(GoogleAnalyticsHelper.events);
 			Assert.Equal(new[] { "game_test", "title", "start" }, new[] { sent.page, sent.category, sent.action });
 		}

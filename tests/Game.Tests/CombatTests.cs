@@ -47,6 +47,7 @@ namespace Game.Tests
 			Bullet bullet = All<Bullet>()[0];
 			Assert.Equal(gun.transform.Find("muzzle").position, bullet.transform.position);
 			Assert.Equal(new Vector3(30, 0, 100), bullet.rigidbody.velocity);
+			Assert.Equal(1, bullet.team);
 			Assert.Equal(9, gun.clipSize);
 			Engine.Step();
 			Assert.InRange(bullet.rigidbody.velocity.z, 150f, 170f);
@@ -349,29 +350,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void C9_BuyEarnAndSaveProgress()
+		public void C9_Progress()
 		{
-			PlayerProgress progress = new PlayerProgress();
-			progress.AddCash(100);
+			Director director = Scenes.DirectorObject();
+			Fighter player = Plane(kit.fighter, 1, new Vector3(0, 500, 0));
+			director.player = player;
+			Fighter enemy = Plane(kit.drone, 2, new Vector3(0, 500, 12));
+			Engine.Run(0.2f);
+			enemy.GetComponent<Destroyable>().currentHitPoints = 10;
+			player.transform.Find("primary").BroadcastMessage("Fire");
+			Engine.Run(0.5f);
+
+			PlayerProgress progress = director.playerData;
+			Assert.Equal(100, progress.cash);
+			Assert.Equal(1, progress.killList["Drone(Clone)"]);
 			Assert.False(progress.Buy(150));
 			Assert.Equal(100, progress.cash);
 			Assert.True(progress.Buy(60));
 			Assert.Equal(40, progress.cash);
-			progress.AddKill("Drone");
-			progress.AddKill("Drone");
 			progress.Save();
+			PlayerPermanentProgress permanent = new PlayerPermanentProgress();
+			permanent.unlockedItemNames.Add("cannon");
+			permanent.Save();
 
-			PlayerProgress loaded = PlayerProgress.Load();
+			// The next scene's Director loads both and copies the unlocks into the run.
+			Object.Destroy(director.gameObject);
+			Engine.Step();
+			PlayerProgress loaded = Scenes.DirectorObject().playerData;
 			Assert.Equal(40, loaded.cash);
 			Assert.Equal(100, loaded.alltimeCash);
-			Assert.Equal(2, loaded.killList["Drone"]);
-
-			PlayerPermanentProgress permanent = new PlayerPermanentProgress();
-			permanent.unlockedItemNames.Add("Rockets");
-			permanent.Save();
-			PlayerPermanentProgress.Load().UpdateUnlocks(loaded);
-			PlayerPermanentProgress.Load().UpdateUnlocks(loaded);
-			Assert.Equal(new[] { "Rockets" }, loaded.unlockedWeaponNames);
+			Assert.Equal(1, loaded.killList["Drone(Clone)"]);
+			Assert.Equal(new[] { "cannon" }, loaded.unlockedWeaponNames);
 
 			loaded.DestroySave();
 			Assert.Null(PlayerProgress.Load());
@@ -380,25 +389,19 @@ namespace Game.Tests
 		[Fact]
 		public void C10_EffectsCleanUpAndShake()
 		{
-			GameObject timed = new GameObject("Destroyer");
-			timed.AddComponent<Destroyer>().delay = 1f;
-			GameObject burst = new GameObject("Burst");
-			burst.AddComponent<ParticleSystem>().loop = false;
-			burst.particleSystem.duration = 0.5f;
-			burst.AddComponent<ParticleAutodestruct>();
-			GameObject smoke = new GameObject("Smoke");
-			smoke.AddComponent<ParticleSystem>();
-			smoke.AddComponent<ParticleAutodestruct>();
+			GameObject fade = (GameObject)Object.Instantiate(kit.fade);
+			GameObject explosion = (GameObject)Object.Instantiate(kit.explosion);
+			GameObject trail = (GameObject)Object.Instantiate(kit.damageTrail);
 			GameObject timer = new GameObject("Timer");
 			timer.AddComponent<DestroyTimer>().time = 0.3f;
 
 			Engine.Run(0.2f);
-			Assert.True(timed && burst && timer);
-			Engine.Run(0.4f);
-			Assert.True(timed && !burst && !timer);
-			Engine.Run(0.5f);
-			Assert.False(timed);
-			Assert.True(smoke);
+			Assert.True(fade && explosion && timer);
+			Engine.Run(0.6f);
+			Assert.True(fade && explosion && !timer);
+			Engine.Run(0.3f);
+			Assert.False(fade || explosion);
+			Assert.True(trail);
 
 			GameObject camera = Camera.main.gameObject;
 			new GameObject("Far blast", typeof(LocalScreenShake)).transform.position = new Vector3(0, 0, 20);

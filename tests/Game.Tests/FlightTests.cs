@@ -14,6 +14,13 @@ namespace Game.Tests
 			GameSettings.playerCount = 0;
 		}
 
+		public override void Dispose()
+		{
+			base.Dispose();
+			GameSettings.options = new GameOptions();
+			GameSettings.playerCount = 0;
+		}
+
 		static T Add<T>(GameObject go) where T : Component
 		{
 			return go.AddComponent<T>();
@@ -31,95 +38,17 @@ namespace Game.Tests
 			Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Error: "));
 		}
 
-		[Fact]
-		public void F5_AutoHeal()
+		static void Press(KeyCode key)
 		{
-			GameObject plane = (GameObject)Object.Instantiate(Scenes.Assets().fighter, new Vector3(0f, 500f, 0f), Quaternion.identity);
-			Destroyable destroyable = plane.GetComponent<Destroyable>();
-			Add<AutoHeal>(plane);
-			Engine.Run(1f);
-
-			plane.SendMessage("OnDamage", new DamageEvent { damage = 40 });
-			Engine.Run(9.5f);
-			Assert.Equal(60, destroyable.currentHitPoints);
-
-			Engine.Run(3f);
-			Assert.InRange(destroyable.currentHitPoints, 61, 64);
-
-			Engine.Run(45f);
-			Assert.Equal(100, destroyable.currentHitPoints);
-			NoErrors();
-		}
-
-		[Fact]
-		public void F8_OptionsSurviveARestart()
-		{
-			TitleMenu title = Scenes.Title();
-			Engine.Run(0.1f);
-			Assert.False(title.invertYButton.isToggled);
-
-			// Space opens the menu; a click on the "invert Y" toggle sends OnSetOption.
-			Press(KeyCode.Space);
-			Engine.Run(1.1f);
-			Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
-			Press(KeyCode.Mouse0);
-			Assert.True(title.invertYButton.isToggled);
-			Assert.True(GameSettings.options.invertY);
-
-			// Next start: fresh statics and scene; PlayerPrefs read back from its file.
-			GameSettings.options = new GameOptions();
-			Engine.Reset();
-			string data = Application.dataPath;
-			Application.dataPath = data + "-elsewhere";
-			PlayerPrefs.HasKey("GameOptions");
-			Application.dataPath = data;
-
-			title = Scenes.Title();
-			Engine.Run(0.1f);
-			Assert.True(GameSettings.options.invertY);
-			Assert.True(title.invertYButton.isToggled);
-			Assert.False(title.invertXButton.isToggled);
-			NoErrors();
+			Input.SetKey(key, true);
+			Engine.Step();
+			Input.SetKey(key, false);
+			Engine.Step();
 		}
 
 		static float Signed(float angle)
 		{
 			return angle > 180f ? angle - 360f : angle;
-		}
-
-		[Fact]
-		public void F3_DriveAGroundVehicle()
-		{
-			GameObject tank = new GameObject("tank");
-			Rigidbody body = Add<Rigidbody>(tank);
-			body.drag = 2f;
-			body.useGravity = false; // no ground in this scene
-			GroundVehicle vehicle = Add<GroundVehicle>(tank);
-			vehicle.yprSpeed = new Vector3(30f, 30f, 30f);
-			vehicle.turretRoot = Child(tank, "turret").transform;
-			Add<Destroyable>(tank);
-			GameObject controls = new GameObject("controls");
-			controls.SetActive(false);
-			Add<VehicleController>(controls).puppet = tank.transform;
-			controls.SetActive(true);
-			GameSettings.options.invertY = true;
-
-			// Gamepad: stick up-right, right trigger, right bumper.
-			Input.SetJoystickNames("Gamepad");
-			Input.SetAxis("joystick 1 axis 0", 1f);
-			Input.SetAxis("joystick 1 axis 1", 1f);
-			Input.SetAxis("joystick 1 axis 5", 1f);
-			Input.SetKey(KeyCode.Joystick1Button5, true);
-			Engine.Run(1f);
-
-			Assert.InRange(Signed(tank.transform.eulerAngles.y), 25f, 35f);
-			Assert.InRange(Signed(vehicle.turretRoot.localEulerAngles.y), 25f, 35f);
-			// Inverted Y: stick up raises the barrel (negative pitch).
-			Assert.InRange(Signed(vehicle.turretRoot.localEulerAngles.x), -35f, -25f);
-			Assert.True(vehicle.throttle > 0f);
-			Assert.True(Vector3.Dot(body.velocity, tank.transform.forward) > 1f);
-			Assert.True(tank.transform.position.z > 1f);
-			NoErrors();
 		}
 
 		FlightCamera rig;
@@ -147,11 +76,47 @@ namespace Game.Tests
 			return fighter;
 		}
 
+		static FlightCamera CameraHolder(string name)
+		{
+			GameObject holder = new GameObject(name);
+			FlightCamera flightCamera = Add<FlightCamera>(holder);
+			Add<Camera>(Child(holder, "camera"));
+			Add<Camera>(Child(holder, "overlay"));
+			return flightCamera;
+		}
+
+		static CowboyTitle BuildCowboyTitle()
+		{
+			GameObject go = new GameObject("Title");
+			go.SetActive(false);
+			Add<AudioSource>(go);
+			CowboyTitle title = Add<CowboyTitle>(go);
+			title.P1Graphics = Child(go, "p1").transform;
+			title.P2Graphics = Child(go, "p2").transform;
+			title.singleplayerInstructions = Child(go, "instructions").transform;
+			title.countDownDisplay = Add<GUIText>(Child(go, "countdown"));
+			go.SetActive(true);
+			return title;
+		}
+
+		// The duel arena: the player's aircraft with CowboyFighter (smoke under "graphics", a kill
+		// count) and CowboyControls beside its FlightController.
+		void BuildDuel()
+		{
+			Fighter fighter = Fly(30f);
+			GameObject graphics = fighter.transform.Find("graphics").gameObject;
+			Add<TextMesh>(Child(graphics, "killcount"));
+			Add<ParticleSystem>(Child(graphics, "smoke")).emissionRate = 20f;
+			Add<CowboyFighter>(fighter.gameObject);
+			Add<CowboyControls>(controls.gameObject);
+		}
+
 		[Fact]
 		public void F1_FlyAnAircraft()
 		{
 			Airfoil airfoil = Fly(30f).GetComponent<Airfoil>();
 			Transform plane = airfoil.transform;
+			// The kit's aircraft turns one degree a second; a fighter's turn rates.
 			airfoil.yprSpeed = new Vector3(60f, 30f, 90f);
 			Input.SetJoystickNames("Gamepad");
 
@@ -245,6 +210,41 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void F3_DriveAGroundVehicle()
+		{
+			GameObject tank = new GameObject("tank");
+			Rigidbody body = Add<Rigidbody>(tank);
+			body.drag = 2f;
+			body.useGravity = false; // no ground in this scene
+			GroundVehicle vehicle = Add<GroundVehicle>(tank);
+			vehicle.yprSpeed = new Vector3(30f, 30f, 30f);
+			vehicle.turretRoot = Child(tank, "turret").transform;
+			Add<Destroyable>(tank);
+			GameObject driver = new GameObject("controls");
+			driver.SetActive(false);
+			Add<VehicleController>(driver).puppet = tank.transform;
+			driver.SetActive(true);
+			GameSettings.options.invertY = true;
+
+			// Gamepad: stick up-right, right trigger, right bumper.
+			Input.SetJoystickNames("Gamepad");
+			Input.SetAxis("joystick 1 axis 0", 1f);
+			Input.SetAxis("joystick 1 axis 1", 1f);
+			Input.SetAxis("joystick 1 axis 5", 1f);
+			Input.SetKey(KeyCode.Joystick1Button5, true);
+			Engine.Run(1f);
+
+			Assert.InRange(Signed(tank.transform.eulerAngles.y), 25f, 35f);
+			Assert.InRange(Signed(vehicle.turretRoot.localEulerAngles.y), 25f, 35f);
+			// Inverted Y: stick up raises the barrel (negative pitch).
+			Assert.InRange(Signed(vehicle.turretRoot.localEulerAngles.x), -35f, -25f);
+			Assert.True(vehicle.throttle > 0f);
+			Assert.True(Vector3.Dot(body.velocity, tank.transform.forward) > 1f);
+			Assert.True(tank.transform.position.z > 1f);
+			NoErrors();
+		}
+
+		[Fact]
 		public void F4_DodgeSideways()
 		{
 			GameObject item = Engine.MarkPrefab(new GameObject("dodge"));
@@ -286,12 +286,74 @@ namespace Game.Tests
 			NoErrors();
 		}
 
-		static void Press(KeyCode key)
+		[Fact]
+		public void F5_AutoHeal()
 		{
-			Input.SetKey(key, true);
+			GameObject plane = (GameObject)Object.Instantiate(Scenes.Assets().fighter, new Vector3(0f, 500f, 0f), Quaternion.identity);
+			Destroyable destroyable = plane.GetComponent<Destroyable>();
+			Add<AutoHeal>(plane);
+			Engine.Run(1f);
+
+			plane.SendMessage("OnDamage", new DamageEvent { damage = 40 });
+			Engine.Run(9.5f);
+			Assert.Equal(60, destroyable.currentHitPoints);
+
+			Engine.Run(3f);
+			Assert.InRange(destroyable.currentHitPoints, 61, 64);
+
+			Engine.Run(45f);
+			Assert.Equal(100, destroyable.currentHitPoints);
+			NoErrors();
+		}
+
+		[Fact]
+		public void F6_DuelMode()
+		{
+			Application.RegisterLevel("duel_title", () => BuildCowboyTitle());
+			Application.RegisterLevel("duel", BuildDuel);
+			Application.LoadLevel("duel_title");
 			Engine.Step();
-			Input.SetKey(key, false);
+			CowboyTitle title = Object.FindObjectOfType<CowboyTitle>();
+
+			// Two gamepads join with a button each; the count-down runs, then the next level loads.
+			Input.SetJoystickNames("Pad 1", "Pad 2");
 			Engine.Step();
+			Press(KeyCode.Joystick1Button0);
+			Press(KeyCode.Joystick2Button1);
+			Assert.True(title.P1Graphics.gameObject.activeSelf && title.P2Graphics.gameObject.activeSelf);
+			Engine.Run(1f);
+			Assert.Equal("GET READY\n4", title.countDownDisplay.text);
+			Engine.Run(4.1f);
+			Assert.Equal("duel", Application.loadedLevelName);
+			Assert.Equal(2, GameSettings.playerCount);
+
+			// Player 1 (pad 1): hold Action1 to thrust, Action3 to fire the primary.
+			Fighter fighter = director.player;
+			Airfoil airfoil = fighter.GetComponent<Airfoil>();
+			Weapon gun = fighter.transform.Find("primary").GetComponentInChildren<Weapon>();
+			Engine.Step();
+			Input.SetKey(KeyCode.Joystick1Button0, true);
+			Input.SetKey(KeyCode.Joystick1Button2, true);
+			Engine.Run(0.5f);
+			Input.SetKey(KeyCode.Joystick1Button0, false);
+			Input.SetKey(KeyCode.Joystick1Button2, false);
+			Assert.True(airfoil.throttle > 1.2f);
+			Assert.True(gun.clipSize < gun.maxClipSize);
+			Assert.NotEmpty(Object.FindObjectsOfType<Bullet>());
+
+			// Hits raise the smoke; after ten calm seconds the hit points come back, to the maximum.
+			Destroyable destroyable = fighter.GetComponent<Destroyable>();
+			ParticleSystem smoke = fighter.transform.Find("graphics/smoke").particleSystem;
+			Assert.Equal(0f, smoke.emissionRate);
+			fighter.SendMessage("OnDamage", new DamageEvent { damage = 60 });
+			Assert.Equal(4f, smoke.emissionRate, 3);
+			fighter.SendMessage("OnDamage", new DamageEvent { damage = 30 });
+			Assert.Equal(16f, smoke.emissionRate, 3);
+			Engine.Run(9.5f);
+			Assert.Equal(10, destroyable.currentHitPoints);
+			Engine.Run(3f);
+			Assert.Equal(100, destroyable.currentHitPoints);
+			NoErrors();
 		}
 
 		[Fact]
@@ -328,13 +390,36 @@ namespace Game.Tests
 			NoErrors();
 		}
 
-		static FlightCamera CameraHolder(string name)
+		[Fact]
+		public void F8_OptionsSurviveARestart()
 		{
-			GameObject holder = new GameObject(name);
-			FlightCamera flightCamera = Add<FlightCamera>(holder);
-			Add<Camera>(Child(holder, "camera"));
-			Add<Camera>(Child(holder, "overlay"));
-			return flightCamera;
+			TitleMenu title = Scenes.Title();
+			Engine.Run(0.1f);
+			Assert.False(title.invertYButton.isToggled);
+
+			// Space opens the menu; a click on the "invert Y" toggle sends OnSetOption.
+			Press(KeyCode.Space);
+			Engine.Run(1.1f);
+			Input.SetMousePosition(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+			Press(KeyCode.Mouse0);
+			Assert.True(title.invertYButton.isToggled);
+			Assert.True(GameSettings.options.invertY);
+
+			// Next start: fresh statics and scene; PlayerPrefs read back from its file (it reloads when
+			// the data folder changes).
+			GameSettings.options = new GameOptions();
+			Engine.Reset();
+			string data = Application.dataPath;
+			Application.dataPath = data + "-elsewhere";
+			PlayerPrefs.HasKey("GameOptions");
+			Application.dataPath = data;
+
+			title = Scenes.Title();
+			Engine.Run(0.1f);
+			Assert.True(GameSettings.options.invertY);
+			Assert.True(title.invertYButton.isToggled);
+			Assert.False(title.invertXButton.isToggled);
+			NoErrors();
 		}
 
 		[Fact]
@@ -400,82 +485,6 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.False(cinematic.enabled || look.enabled);
 			Assert.True(rig.enabled && controls.enabled && hud.activeSelf);
-			NoErrors();
-		}
-
-		CowboyTitle BuildCowboyTitle()
-		{
-			GameObject go = new GameObject("Title");
-			go.SetActive(false);
-			Add<AudioSource>(go);
-			CowboyTitle title = Add<CowboyTitle>(go);
-			title.P1Graphics = Child(go, "p1").transform;
-			title.P2Graphics = Child(go, "p2").transform;
-			title.singleplayerInstructions = Child(go, "instructions").transform;
-			title.countDownDisplay = Add<GUIText>(Child(go, "countdown"));
-			go.SetActive(true);
-			return title;
-		}
-
-		// The duel arena: the player's aircraft with CowboyFighter (smoke under "graphics", a kill
-		// count) and CowboyControls beside its FlightController.
-		void BuildDuel()
-		{
-			Fighter fighter = Fly(30f);
-			GameObject graphics = fighter.transform.Find("graphics").gameObject;
-			Add<TextMesh>(Child(graphics, "killcount"));
-			Add<ParticleSystem>(Child(graphics, "smoke")).emissionRate = 20f;
-			Add<CowboyFighter>(fighter.gameObject);
-			Add<CowboyControls>(controls.gameObject);
-		}
-
-		[Fact]
-		public void F6_DuelMode()
-		{
-			Application.RegisterLevel("duel_title", () => BuildCowboyTitle());
-			Application.RegisterLevel("duel", BuildDuel);
-			Application.LoadLevel("duel_title");
-			Engine.Step();
-			CowboyTitle title = Object.FindObjectOfType<CowboyTitle>();
-
-			// Two gamepads join with a button each; the count-down runs, then the next level loads.
-			Input.SetJoystickNames("Pad 1", "Pad 2");
-			Engine.Step();
-			Press(KeyCode.Joystick1Button0);
-			Press(KeyCode.Joystick2Button1);
-			Assert.True(title.P1Graphics.gameObject.activeSelf && title.P2Graphics.gameObject.activeSelf);
-			Engine.Run(1f);
-			Assert.Equal("GET READY\n4", title.countDownDisplay.text);
-			Engine.Run(4.1f);
-			Assert.Equal("duel", Application.loadedLevelName);
-			Assert.Equal(2, GameSettings.playerCount);
-
-			// Player 1 (pad 1): hold Action1 to thrust, Action3 to fire the primary.
-			Fighter fighter = director.player;
-			Airfoil airfoil = fighter.GetComponent<Airfoil>();
-			Weapon gun = fighter.transform.Find("primary").GetComponentInChildren<Weapon>();
-			Engine.Step();
-			Input.SetKey(KeyCode.Joystick1Button0, true);
-			Input.SetKey(KeyCode.Joystick1Button2, true);
-			Engine.Run(0.5f);
-			Input.SetKey(KeyCode.Joystick1Button0, false);
-			Input.SetKey(KeyCode.Joystick1Button2, false);
-			Assert.True(airfoil.throttle > 1.2f);
-			Assert.True(gun.clipSize < gun.maxClipSize);
-			Assert.NotEmpty(Object.FindObjectsOfType<Bullet>());
-
-			// Hits raise the smoke; after ten calm seconds the hit points come back, to the maximum.
-			Destroyable destroyable = fighter.GetComponent<Destroyable>();
-			ParticleSystem smoke = fighter.transform.Find("graphics/smoke").particleSystem;
-			Assert.Equal(0f, smoke.emissionRate);
-			fighter.SendMessage("OnDamage", new DamageEvent { damage = 60 });
-			Assert.Equal(4f, smoke.emissionRate, 3);
-			fighter.SendMessage("OnDamage", new DamageEvent { damage = 30 });
-			Assert.Equal(16f, smoke.emissionRate, 3);
-			Engine.Run(9.5f);
-			Assert.Equal(10, destroyable.currentHitPoints);
-			Engine.Run(3f);
-			Assert.Equal(100, destroyable.currentHitPoints);
 			NoErrors();
 		}
 	}

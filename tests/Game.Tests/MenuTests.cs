@@ -84,6 +84,112 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void M2_FighterChooser()
+		{
+			// A saved loadout for the drone: the gun and a rocket pod.
+			Scenes.Kit kit = Scenes.Assets();
+			kit.drone.GetComponent<Destroyable>().hitPoints = 60;
+			Loadout saved = new Loadout();
+			saved.aeroPrefab = kit.drone;
+			saved.slotPrefabs[0] = kit.gun;
+			saved.slotPrefabs[1] = kit.rocketPod;
+			saved.Save(kit.drone.name);
+			FighterChooser chooser = LoadHangar(kit.drone);
+			Assert.StartsWith("Durability:   100\n", chooser.label_stats.text);
+
+			// Right steps to the drone and shows its stats; Submit launches it from the airbase.
+			Press(KeyCode.RightArrow);
+			Assert.Equal("'DRN' Drone", chooser.label_name.text);
+			Assert.StartsWith("Durability:   60\n", chooser.label_stats.text);
+			Press(KeyCode.Return);
+			Engine.Run(1.1f);
+			Fighter player = Director.Instance.player;
+			Assert.True(player != null);
+			Assert.Equal("Drone(Clone)", player.name);
+			Near(chooser.spawnPoint.position, player.transform.position);
+			Assert.Equal("rocketpod(Clone)", player.transform.Find("secondary/hardpoint").GetChild(0).name);
+			Assert.Same(player.transform, chooser.controls.puppet);
+			Assert.False(chooser.transform.parent.gameObject.activeSelf);
+
+			// A quick restart launches the last choice at once.
+			PlayerPrefs.SetInt("doQuickRestart", 1);
+			LoadHangar(kit.drone);
+			Engine.Step();
+			Assert.Equal("Drone(Clone)", Director.Instance.player.name);
+			Assert.Equal(0, PlayerPrefs.GetInt("doQuickRestart"));
+			NoExceptions();
+		}
+
+		[Fact]
+		public void M3_Workshop()
+		{
+			LoadHangar(null);
+			Director director = Director.Instance;
+			WorkshopChooser shop = director.menuChooser.GetComponentInChildren<WorkshopChooser>();
+			GameObject cannon = shop.choicePrefabs[0];
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.DownArrow);
+			Assert.True(shop.enabled);
+			Assert.Equal("cost: 500", shop.label_cost.text);
+
+			// 400 scrap does not buy a 500 item.
+			director.playerData.AddCash(400);
+			Press(KeyCode.Return);
+			Assert.Equal(400, director.playerData.cash);
+			Assert.DoesNotContain(cannon, director.GetAvailableWeaponPrefabs());
+
+			// 600 does, once.
+			director.playerData.AddCash(200);
+			Press(KeyCode.Return);
+			Press(KeyCode.Return);
+			Assert.Equal(100, director.playerData.cash);
+			Assert.Equal("scrap: 100", shop.label_player_scrap.text);
+			Assert.Contains(cannon, director.GetAvailableWeaponPrefabs());
+			NoExceptions();
+		}
+
+		[Fact]
+		public void M4_LoadoutEditor()
+		{
+			// The cannon is unlocked and weighs the whole payload (4).
+			Scenes.Kit kit = Scenes.Assets();
+			kit.cannon.GetComponent<AircraftItem>().payload = 4;
+			LoadHangar(null);
+			Director.Instance.playerData.unlockedWeaponNames.Add("cannon");
+			GUISlotAssigner assigner = Director.Instance.menuChooser.GetComponentInChildren<GUISlotAssigner>();
+			Press(KeyCode.DownArrow);
+			Assert.True(assigner.controller.enabled);
+
+			// The cannon in place of the gun, beside the rocket pod, is too heavy: refused.
+			Press(KeyCode.Return);
+			Assert.True(assigner.selectedSlotChooser.gameObject.activeSelf);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.RightArrow);
+			Assert.Same(kit.cannon, assigner.selectedSlotChooser.currentSelectedPrefab);
+			Press(KeyCode.Return);
+			Assert.False(assigner.selectedSlotChooser.gameObject.activeSelf);
+			Assert.Same(kit.gun, assigner.loadout.slotPrefabs[0]);
+			Assert.Null(Loadout.Load(kit.fighter.name));
+
+			// With the rocket pod taken off, the cannon fits; the loadout is saved for this aircraft.
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.Return);
+			Press(KeyCode.LeftArrow);
+			Press(KeyCode.Return);
+			Assert.Null(assigner.loadout.slotPrefabs[1]);
+			Press(KeyCode.LeftArrow);
+			Press(KeyCode.Return);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.Return);
+			Loadout saved = Loadout.Load(kit.fighter.name);
+			Assert.Same(kit.cannon, saved.slotPrefabs[0]);
+			Assert.Null(saved.slotPrefabs[1]);
+			Assert.Equal("CAN", assigner.transform.Find("controls/slot_1/shortName").GetComponent<TextMesh>().text);
+			NoExceptions();
+		}
+
+		[Fact]
 		public void M5_MenuNavigation()
 		{
 			// The menu stick is static: read it once outside any frame so nothing is left from earlier.
@@ -207,112 +313,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void M2_FighterChooser()
-		{
-			// A saved loadout for the drone: the gun and a rocket pod.
-			Scenes.Kit kit = Scenes.Assets();
-			kit.drone.GetComponent<Destroyable>().hitPoints = 60;
-			Loadout saved = new Loadout();
-			saved.aeroPrefab = kit.drone;
-			saved.slotPrefabs[0] = kit.gun;
-			saved.slotPrefabs[1] = kit.rocketPod;
-			saved.Save(kit.drone.name);
-			FighterChooser chooser = LoadHangar(kit.drone);
-			Assert.StartsWith("Durability:   100\n", chooser.label_stats.text);
-
-			// Right steps to the drone and shows its stats; Submit launches it from the airbase.
-			Press(KeyCode.RightArrow);
-			Assert.Equal("'DRN' Drone", chooser.label_name.text);
-			Assert.StartsWith("Durability:   60\n", chooser.label_stats.text);
-			Press(KeyCode.Return);
-			Engine.Run(1.1f);
-			Fighter player = Director.Instance.player;
-			Assert.True(player != null);
-			Assert.Equal("Drone(Clone)", player.name);
-			Near(chooser.spawnPoint.position, player.transform.position);
-			Assert.Equal("rocketpod(Clone)", player.transform.Find("secondary/hardpoint").GetChild(0).name);
-			Assert.Same(player.transform, chooser.controls.puppet);
-			Assert.False(chooser.transform.parent.gameObject.activeSelf);
-
-			// A quick restart launches the last choice at once.
-			PlayerPrefs.SetInt("doQuickRestart", 1);
-			chooser = LoadHangar(kit.drone);
-			Engine.Step();
-			Assert.Equal("Drone(Clone)", Director.Instance.player.name);
-			Assert.Equal(0, PlayerPrefs.GetInt("doQuickRestart"));
-			NoExceptions();
-		}
-
-		[Fact]
-		public void M3_Workshop()
-		{
-			FighterChooser chooser = LoadHangar(null);
-			Director director = Director.Instance;
-			WorkshopChooser shop = director.menuChooser.GetComponentInChildren<WorkshopChooser>();
-			GameObject cannon = shop.choicePrefabs[0];
-			Press(KeyCode.DownArrow);
-			Press(KeyCode.DownArrow);
-			Assert.True(shop.enabled);
-			Assert.Equal("cost: 500", shop.label_cost.text);
-
-			// 400 scrap does not buy a 500 item.
-			director.playerData.AddCash(400);
-			Press(KeyCode.Return);
-			Assert.Equal(400, director.playerData.cash);
-			Assert.DoesNotContain(cannon, director.GetAvailableWeaponPrefabs());
-
-			// 600 does, once.
-			director.playerData.AddCash(200);
-			Press(KeyCode.Return);
-			Press(KeyCode.Return);
-			Assert.Equal(100, director.playerData.cash);
-			Assert.Equal("scrap: 100", shop.label_player_scrap.text);
-			Assert.Contains(cannon, director.GetAvailableWeaponPrefabs());
-			NoExceptions();
-		}
-
-		[Fact]
-		public void M4_LoadoutEditor()
-		{
-			// The cannon is unlocked and weighs the whole payload (4).
-			Scenes.Kit kit = Scenes.Assets();
-			kit.cannon.GetComponent<AircraftItem>().payload = 4;
-			FighterChooser chooser = LoadHangar(null);
-			Director.Instance.playerData.unlockedWeaponNames.Add("cannon");
-			GUISlotAssigner assigner = Director.Instance.menuChooser.GetComponentInChildren<GUISlotAssigner>();
-			Press(KeyCode.DownArrow);
-			Assert.True(assigner.controller.enabled);
-
-			// The cannon in place of the gun, beside the rocket pod, is too heavy: refused.
-			Press(KeyCode.Return);
-			Assert.True(assigner.selectedSlotChooser.gameObject.activeSelf);
-			Press(KeyCode.RightArrow);
-			Press(KeyCode.RightArrow);
-			Assert.Same(kit.cannon, assigner.selectedSlotChooser.currentSelectedPrefab);
-			Press(KeyCode.Return);
-			Assert.False(assigner.selectedSlotChooser.gameObject.activeSelf);
-			Assert.Same(kit.gun, assigner.loadout.slotPrefabs[0]);
-			Assert.Null(Loadout.Load(kit.fighter.name));
-
-			// With the rocket pod taken off, the cannon fits; the loadout is saved for this aircraft.
-			Press(KeyCode.RightArrow);
-			Press(KeyCode.Return);
-			Press(KeyCode.LeftArrow);
-			Press(KeyCode.Return);
-			Assert.Null(assigner.loadout.slotPrefabs[1]);
-			Press(KeyCode.LeftArrow);
-			Press(KeyCode.Return);
-			Press(KeyCode.RightArrow);
-			Press(KeyCode.RightArrow);
-			Press(KeyCode.Return);
-			Loadout saved = Loadout.Load(kit.fighter.name);
-			Assert.Same(kit.cannon, saved.slotPrefabs[0]);
-			Assert.Null(saved.slotPrefabs[1]);
-			Assert.Equal("CAN", assigner.transform.Find("controls/slot_1/shortName").GetComponent<TextMesh>().text);
-			NoExceptions();
-		}
-
-		[Fact]
 		public void M7_Telemetry()
 		{
 			// The player flies a guided missile launcher (it locks on) and the rocket pod.
@@ -372,7 +372,7 @@ namespace Game.Tests
 			progress.AddCash(300);
 			progress.islandNum = 2;
 			progress.Save();
-			FighterChooser chooser = LoadHangar(null);
+			LoadHangar(null);
 			Director director = Director.Instance;
 			Assert.Equal(300, director.playerData.cash);
 			Assert.Equal(2, director.playerData.islandNum);
@@ -459,7 +459,7 @@ namespace Game.Tests
 			Press(KeyCode.Return);
 			Engine.Run(1.1f);
 			Fighter player = Director.Instance.player;
-			HUDWeaponWheel wheel = Director.Instance.player.GetComponentInChildren<FlightController>().weaponWheel;
+			HUDWeaponWheel wheel = player.GetComponentInChildren<FlightController>().weaponWheel;
 
 			// Far to the left and a little up is left (slot 4); holding Tab shows the wheel, releasing takes it.
 			Input.SetMousePosition(new Vector3(0f, 0.8f * Screen.height, 0f));
@@ -478,6 +478,7 @@ namespace Game.Tests
 		static FighterChooser LoadHangar(GameObject extra)
 		{
 			ControlInput.UpdateMenuStick();
+			Scenes.RegisterLevels();
 			Application.RegisterLevel("hangar", () => Hangar());
 			Application.LoadLevel("hangar");
 			Engine.Step();
