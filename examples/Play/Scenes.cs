@@ -260,6 +260,9 @@ public static class Scenes
 		al.airbaseParent = go.transform;
 		al.spawnPoint = spawn;
 		al.platformAnimation = new AnimationCurve();
+		AnimationClip tilt = new AnimationClip();
+		tilt.length = 2f;
+		go.AddComponent<Animation>().AddClip(tilt, "airbase_platform_tilt");
 		if (fighter != null)
 		{
 			GameObject s = Child(go, "spawner");
@@ -685,26 +688,37 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The "world" level: team colours, camera rig, Director, flight controls and HUD, the player's home airbase
-	/// ("home", team 1) south of the continent, the airbase menu launching from it, and the continent with its enemy
-	/// sites. Returns the Director.
+	/// The world level without its continent: team colours, camera rig, Director, flight controls and HUD, and the
+	/// player's home airbase ("home", team 1) with the airbase menu launching from it. Returns the Director.
 	/// </summary>
-	public static Director World()
+	public static Director Hangar()
 	{
 		Kit k = Assets();
 		TeamColours();
 		FlightCamera rig = CameraRig();
 		Director director = DirectorObject();
 		FlightController controls = FlightControls(rig.GetComponentInChildren<Camera>(), director.GetComponent<SkyRoguePlayer>().pausedScreen);
-		rig.guiRoots = new Transform[] { controls.GetComponent<Telemetry>().template.transform.parent };
-		rig.GetComponent<CinematicCamera>().controls = controls;
-		rig.GetComponent<CinematicCamera>().guiRoots = rig.guiRoots;
 		GameObject home = (GameObject)Object.Instantiate(k.home, new Vector3(3200f, 600f, -300f), Quaternion.identity);
 		home.name = "home";
 		Transform spawnPoint = home.transform.Find("spawnpoint");
 		rig.transform.position = spawnPoint.position;
 		director.menuChooser = MenuRoot(spawnPoint, controls);
-		Continent(home.transform, rig.transform);
+		return director;
+	}
+
+	/// <summary>
+	/// The "world" level: the hangar, the HUD hidden by the fly-by camera and the cinematic camera, and the continent
+	/// with its enemy sites south of it. Returns the Director.
+	/// </summary>
+	public static Director World()
+	{
+		Director director = Hangar();
+		FlightCamera rig = Camera.main.transform.parent.GetComponent<FlightCamera>();
+		FlightController controls = Object.FindObjectOfType<FlightController>();
+		rig.guiRoots = new Transform[] { controls.GetComponent<Telemetry>().template.transform.parent };
+		rig.GetComponent<CinematicCamera>().controls = controls;
+		rig.GetComponent<CinematicCamera>().guiRoots = rig.guiRoots;
+		Continent(GameObject.Find("home").transform, Camera.main.transform.parent);
 		return director;
 	}
 

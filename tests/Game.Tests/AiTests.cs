@@ -210,17 +210,10 @@ namespace Game.Tests
 		public void A5_PlayerLandsAndReachesTheMenu()
 		{
 			Scenes.Kit kit = Scenes.Assets();
-			Scenes.TeamColours();
-			FlightCamera rig = Scenes.CameraRig();
-			Director director = Scenes.DirectorObject();
-			FlightController controls = Scenes.FlightControls(rig.GetComponentInChildren<Camera>(), director.GetComponent<SkyRoguePlayer>().pausedScreen);
-			GameObject home = (GameObject)Object.Instantiate(kit.home, new Vector3(0f, 300f, 0f), Quaternion.identity);
-			// The kit's airbase has no platform animation; the scene's has a tilt clip.
-			AnimationClip tilt = new AnimationClip();
-			tilt.length = 2f;
-			home.AddComponent<Animation>().AddClip(tilt, "airbase_platform_tilt");
+			Director director = Scenes.Hangar();
+			FlightController controls = Object.FindObjectOfType<FlightController>();
+			GameObject home = GameObject.Find("home");
 			Transform spawnPoint = home.transform.Find("spawnpoint");
-			director.menuChooser = Scenes.MenuRoot(spawnPoint, controls);
 			director.menuChooser.gameObject.SetActive(false);
 			Loadout loadout = kit.fighter.GetComponent<WeaponSpawner>().GetCurrentLoadout();
 			loadout.aeroPrefab = kit.fighter;
@@ -253,10 +246,8 @@ namespace Game.Tests
 		public void A6_SpawnersPlaceHostilesAndWingmen()
 		{
 			Scenes.Kit kit = Scenes.Assets();
-			Scenes.TeamColours();
-			FlightCamera rig = Scenes.CameraRig();
-			Director director = Scenes.DirectorObject();
-			FlightController controls = Scenes.FlightControls(rig.GetComponentInChildren<Camera>(), director.GetComponent<SkyRoguePlayer>().pausedScreen);
+			Scenes.Hangar();
+			FlightController controls = Object.FindObjectOfType<FlightController>();
 			GameObject sites = new GameObject("sites");
 			GameObject random = new GameObject("random");
 			random.SetActive(false);

@@ -210,8 +210,6 @@ namespace Game.Tests
 			Fighter player = Plane(kit.fighter, 1, new Vector3(0, 500, 0));
 			director.player = player;
 			controls.SendMessage("SetPuppet", player.transform);
-			// WeaponsController, beside it, does the targeting.
-			controls.canTarget = false;
 			Input.SetJoystickNames("Pad");
 			return player;
 		}

@@ -479,7 +479,7 @@ namespace Game.Tests
 		{
 			ControlInput.UpdateMenuStick();
 			Scenes.RegisterLevels();
-			Application.RegisterLevel("hangar", () => Hangar());
+			Application.RegisterLevel("hangar", () => Scenes.Hangar());
 			Application.LoadLevel("hangar");
 			Engine.Step();
 			if (extra != null)
@@ -488,19 +488,6 @@ namespace Game.Tests
 			}
 			Engine.Step();
 			return UnityEngine.Object.FindObjectOfType<FighterChooser>();
-		}
-
-		// The world level without its continent: the player's home airbase with its menu, the HUD and the Director.
-		static Director Hangar()
-		{
-			Scenes.Kit kit = Scenes.Assets();
-			Scenes.TeamColours();
-			FlightCamera rig = Scenes.CameraRig();
-			Director director = Scenes.DirectorObject();
-			FlightController controls = Scenes.FlightControls(rig.GetComponentInChildren<Camera>(), director.GetComponent<SkyRoguePlayer>().pausedScreen);
-			GameObject home = (GameObject)UnityEngine.Object.Instantiate(kit.home, new Vector3(0f, 500f, 0f), Quaternion.identity);
-			director.menuChooser = Scenes.MenuRoot(home.transform.Find("spawnpoint"), controls);
-			return director;
 		}
 
 		// A stick-driven menu under parent: one control per argument, top to bottom, each sending "Got" to recipient.
