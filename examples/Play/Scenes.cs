@@ -165,6 +165,8 @@ public static class Scenes
 		go.AddComponent<BoxCollider>().size = new Vector3(3f, 1f, 3f);
 		Airfoil airfoil = go.AddComponent<Airfoil>();
 		airfoil.ceiling = 3000f;
+		// A fighter's turn rates, degrees a second.
+		airfoil.yprSpeed = new Vector3(60f, 30f, 90f);
 		airfoil.liftCoefficient = new AnimationCurve();
 		airfoil.afterburnerFlicker = new AnimationCurve();
 		airfoil.afterburnerTrail = Child(go, "afterburner", 0f, 0f, -1.5f).transform;

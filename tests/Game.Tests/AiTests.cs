@@ -30,8 +30,6 @@ namespace Game.Tests
 		static AIFlyer Pilot(Scenes.Kit kit, Vector3 position, int team)
 		{
 			Fighter fighter = AirbaseSpawner.SpawnFighter(kit.fighter, position, Quaternion.identity, team, null, kit.aiPilot);
-			// The kit's airframe turns at 1 degree a second; a flyable one turns faster.
-			fighter.GetComponent<Airfoil>().yprSpeed = new Vector3(60f, 30f, 90f);
 			fighter.rigidbody.velocity = Vector3.forward * 30f;
 			return fighter.GetComponentInChildren<AIFlyer>();
 		}
@@ -361,7 +359,6 @@ namespace Game.Tests
 			Engine.Run(3.5f);
 			Fighter player = Director.Instance.player;
 			Airfoil airfoil = player.GetComponent<Airfoil>();
-			airfoil.yprSpeed = new Vector3(60f, 30f, 90f);
 			Assert.True(mission.missionScripts[0].enabled);
 			Engine.Run(2.5f);
 			// Move: climb, dive, bank left and right; each task ends with a 1 s pause and the next index is saved.

@@ -116,8 +116,6 @@ namespace Game.Tests
 		{
 			Airfoil airfoil = Fly(30f).GetComponent<Airfoil>();
 			Transform plane = airfoil.transform;
-			// The kit's aircraft turns one degree a second; a fighter's turn rates.
-			airfoil.yprSpeed = new Vector3(60f, 30f, 90f);
 			Input.SetJoystickNames("Gamepad");
 
 			// Right trigger: throttle up.
