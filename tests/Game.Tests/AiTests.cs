@@ -10,13 +10,6 @@ namespace Game.Tests
 	/// </summary>
 	public class AiTests : GameTest
 	{
-		public override void Dispose()
-		{
-			Application.isEditor = false;
-			Scenes.RegisterLevels();
-			base.Dispose();
-		}
-
 		class ShotLog : MonoBehaviour
 		{
 			public List<Bullet> shots = new List<Bullet>();

@@ -8,19 +8,6 @@ namespace Game.Tests
 	/// </summary>
 	public class FlightTests : GameTest
 	{
-		public FlightTests()
-		{
-			GameSettings.options = new GameOptions();
-			GameSettings.playerCount = 0;
-		}
-
-		public override void Dispose()
-		{
-			base.Dispose();
-			GameSettings.options = new GameOptions();
-			GameSettings.playerCount = 0;
-		}
-
 		static T Add<T>(GameObject go) where T : Component
 		{
 			return go.AddComponent<T>();

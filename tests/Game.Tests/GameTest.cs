@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>
-	/// Every test starts from an empty world, fresh input and its own data folder (saves, mods,
-	/// PlayerPrefs).
+	/// Every test starts from an empty world, fresh input, the game's statics as at start, the host's
+	/// levels and its own data folder (saves, mods, PlayerPrefs).
 	/// </summary>
 	public abstract class GameTest : IDisposable
 	{
@@ -22,14 +22,22 @@ namespace Game.Tests
 			InControl.InputManager.Reset();
 			Network.Disconnect();
 			Application.quitRequested = false;
+			Application.isEditor = false;
 			Time.timeScale = 1f;
+			RenderSettings.fog = false;
+			Scenes.RegisterLevels();
+			// The game's own statics, as a fresh start has them.
+			GameSettings.options = new GameOptions();
+			GameSettings.gameMode = GameMode.Default;
+			GameSettings.playerCount = 0;
+			SkyRogueContinentGenerator.syncSeed = 0;
 			dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), "Data");
 			Directory.CreateDirectory(dataFolder);
 			Application.dataPath = dataFolder;
 			Debug.lines.Clear();
 		}
 
-		public virtual void Dispose()
+		public void Dispose()
 		{
 			Engine.Reset();
 			Directory.Delete(Path.GetDirectoryName(dataFolder), true);

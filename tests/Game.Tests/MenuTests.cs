@@ -26,14 +26,6 @@ namespace Game.Tests
 			}
 		}
 
-		public override void Dispose()
-		{
-			GameSettings.options = new GameOptions();
-			GameSettings.gameMode = GameMode.Default;
-			Scenes.RegisterLevels();
-			base.Dispose();
-		}
-
 		[Fact]
 		public void M1_TitleMenu()
 		{

@@ -17,13 +17,6 @@ namespace Game.Tests
 	{
 		static readonly Vector2 chunkSize = new Vector2(100f, 100f);
 
-		public override void Dispose()
-		{
-			SkyRogueContinentGenerator.syncSeed = 0;
-			RenderSettings.fog = false;
-			base.Dispose();
-		}
-
 		// A bare generator; a positive seed makes a new continent from it, 0 loads the saved one.
 		static SkyRogueContinentGenerator Continent(int seed)
 		{
