@@ -470,6 +470,30 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.False(cinematic.enabled || look.enabled);
 			Assert.True(rig.enabled && controls.enabled && hud.activeSelf);
+
+			// Input debug: the dots show stick, rudder and throttle; Follow keeps to the aircraft.
+			GameObject debug = new GameObject("inputdebug");
+			debug.SetActive(false);
+			InputDebug inputDebug = Add<InputDebug>(debug);
+			inputDebug.controls = controls;
+			inputDebug.stickCircle = new DebugInputCircle[3];
+			for (int i = 0; i < 3; i++)
+			{
+				GameObject circle = new GameObject("circle");
+				circle.transform.parent = debug.transform;
+				new GameObject("dot").transform.parent = circle.transform;
+				inputDebug.stickCircle[i] = Add<DebugInputCircle>(circle);
+			}
+			Add<Follow>(debug).target = controls.puppet;
+			debug.SetActive(true);
+			Input.SetKey(KeyCode.W, true);
+			Input.SetKey(KeyCode.D, true);
+			Engine.Run(0.1f);
+			Input.SetKey(KeyCode.W, false);
+			Input.SetKey(KeyCode.D, false);
+			Assert.Equal(new Vector3(0.5f, 0f, 0f), inputDebug.stickCircle[1].transform.GetChild(0).localPosition);
+			Assert.Equal(new Vector3(0f, 0.5f, 0f), inputDebug.stickCircle[2].transform.GetChild(0).localPosition);
+			Assert.Equal(controls.puppet.position, debug.transform.position);
 			NoErrors();
 		}
 	}

@@ -301,6 +301,20 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.Same(bars[1], bar.guiTexture.texture);
 			Assert.Equal(9999.9f, reticle.transform.position.x);
+
+			// Pixel-perfect text scales to the screen; the CRT quad covers it, one texel a pixel.
+			GameObject text = Make("Text", null, Vector3.zero);
+			text.AddComponent<PixelPerfectText>().targetPixels = 36;
+			GameObject crt = Make("CRT", null, Vector3.zero);
+			crt.SetActive(false);
+			crt.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+			crt.renderer.sharedMaterial.mainTexture = new Texture2D(64, 32);
+			crt.AddComponent<CRTEffect>();
+			crt.SetActive(true);
+			Engine.Step();
+			Near(Vector3.one * (Screen.height / 36f * 0.5f * 0.0005f), text.transform.localScale);
+			Near(new Vector3(2f * Screen.width / Screen.height, 2f, 2f), crt.transform.localScale);
+			Assert.Equal(new Vector2(Screen.width / 64f, Screen.height / 32f), crt.renderer.material.mainTextureScale);
 			NoExceptions();
 		}
 
