@@ -1,4 +1,4 @@
-// Stand-in for the GoogleAnalyticsHelper analytics plug-in: no network, it keeps the settings and events it is given.
+// Stand-in for the GoogleAnalyticsHelper analytics plug-in: no network, it keeps the events it is given.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,16 +10,10 @@ public class GoogleAnalyticsHelper : MonoBehaviour
 		public string page;
 		public string category;
 		public string action;
-		public string label;
-		public int value;
 	}
 
 	public static GoogleAnalyticsHelper Instance { get; private set; }
 
-	// Not in the plug-in: the account Settings was given, for the host to read.
-	public static string accountId;
-	// Not in the plug-in: the domain Settings was given, for the host to read.
-	public static string domain;
 	// Not in the plug-in: the events LogEvent was given, for the host to read.
 	public static readonly List<Event> events = new List<Event>();
 
@@ -30,12 +24,10 @@ public class GoogleAnalyticsHelper : MonoBehaviour
 
 	public static void Settings(string accountId, string domain)
 	{
-		GoogleAnalyticsHelper.accountId = accountId;
-		GoogleAnalyticsHelper.domain = domain;
 	}
 
 	public static void LogEvent(string page, string category, string action, string label, int value)
 	{
-		events.Add(new Event { page = page, category = category, action = action, label = label, value = value });
+		events.Add(new Event { page = page, category = category, action = action });
 	}
 }

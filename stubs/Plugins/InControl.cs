@@ -99,16 +99,6 @@ namespace InControl
 			this.y = y;
 		}
 
-		public float X
-		{
-			get { return x.Value; }
-		}
-
-		public float Y
-		{
-			get { return y.Value; }
-		}
-
 		public Vector2 Vector
 		{
 			get { return new Vector2(x.Value, y.Value); }
@@ -177,8 +167,6 @@ namespace InControl
 		public InputControl DPadLeft { get { return GetControl(InputControlType.DPadLeft); } }
 
 		public InputControl DPadRight { get { return GetControl(InputControlType.DPadRight); } }
-
-		public InputControl LeftStickButton { get { return GetControl(InputControlType.LeftStickButton); } }
 
 		public InputControl RightStickButton { get { return GetControl(InputControlType.RightStickButton); } }
 
@@ -402,8 +390,6 @@ namespace InControl
 		public InputControlMapping[] AnalogMappings = new InputControlMapping[0];
 
 		protected static readonly InputControlSource MouseButton0 = new MouseButtonSource(0);
-		protected static readonly InputControlSource MouseButton1 = new MouseButtonSource(1);
-		protected static readonly InputControlSource MouseButton2 = new MouseButtonSource(2);
 
 		protected static InputControlSource KeyCodeButton(params KeyCode[] keyCodes)
 		{

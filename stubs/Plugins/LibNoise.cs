@@ -15,7 +15,6 @@ namespace Graphics.Tools.Noise
 
 	public interface IModule2D
 	{
-		float GetValue(float x, float y);
 	}
 
 	public interface IModule3D
@@ -64,11 +63,6 @@ namespace Graphics.Tools.Noise.Primitive
 					p[i] = permutation[i & 255];
 				}
 			}
-		}
-
-		public float GetValue(float x, float y)
-		{
-			return GetValue(x, y, 0f);
 		}
 
 		public float GetValue(float x, float y, float z)
@@ -133,7 +127,7 @@ namespace Graphics.Tools.Noise.Filter
 	// libnoise's billow: per octave the signal 2|noise| - 1 (plus Offset), each octave's amplitude 1/Gain of the one
 	// before (Gain 2 = libnoise's persistence 0.5), the frequency Lacunarity times higher; a fractional OctaveCount
 	// adds that part of one more octave. The sum + 0.5 is then scaled: value * Scale + Bias.
-	public class Billow : IModule2D, IModule3D
+	public class Billow : IModule3D
 	{
 		public IModule2D Primitive2D;
 		public IModule3D Primitive3D;
@@ -144,11 +138,6 @@ namespace Graphics.Tools.Noise.Filter
 		public float Gain = 2f;
 		public float Bias = 0f;
 		public float Scale = 1f;
-
-		public float GetValue(float x, float y)
-		{
-			return Sum((fx, fy, fz) => Primitive2D.GetValue(fx, fy), x, y, 0f);
-		}
 
 		public float GetValue(float x, float y, float z)
 		{
@@ -192,16 +181,6 @@ namespace Graphics.Tools.Noise.Builder
 	public class NoiseMap
 	{
 		float[,] values = new float[0, 0];
-
-		public int Width
-		{
-			get { return values.GetLength(0); }
-		}
-
-		public int Height
-		{
-			get { return values.GetLength(1); }
-		}
 
 		public void SetSize(int width, int height)
 		{

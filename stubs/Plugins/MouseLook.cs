@@ -6,8 +6,7 @@ public class MouseLook : MonoBehaviour
 	public enum RotationAxes
 	{
 		MouseXAndY,
-		MouseX,
-		MouseY
+		MouseX
 	}
 
 	public RotationAxes axes = RotationAxes.MouseXAndY;

@@ -19,7 +19,6 @@ namespace UnityEngine
 		public string name;
 		public AnimationClip clip;
 		public float speed = 1f;
-		public float time;
 		public bool enabled;
 
 		public float length
@@ -134,7 +133,6 @@ namespace UnityEngine
 			foreach (AnimationState s in States.Values)
 			{
 				s.enabled = false;
-				s.time = 0f;
 			}
 		}
 	}

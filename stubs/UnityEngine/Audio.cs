@@ -10,11 +10,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public float pitch = 1f;
-		// Not in Unity: how often Play was called.
-		public int playCount;
-		// Not in Unity: how often PlayOneShot was called, and with which clip last.
-		public int oneShotCount;
-		public AudioClip lastOneShot;
 
 		// Playing from Play until Stop: no clip ever runs out here.
 		public bool isPlaying { get; private set; }
@@ -22,7 +17,6 @@ namespace UnityEngine
 		// As Unity, a source without a clip plays nothing.
 		public void Play()
 		{
-			playCount++;
 			isPlaying = clip != null;
 		}
 
@@ -33,8 +27,6 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip)
 		{
-			oneShotCount++;
-			lastOneShot = clip;
 		}
 	}
 }

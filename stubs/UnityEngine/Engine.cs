@@ -18,37 +18,36 @@ namespace UnityEngine
 		public static float fixedTime { get; internal set; }
 		public static float timeScale = 1f;
 		public static int frameCount { get; internal set; }
-		public static float realtimeSinceStartup { get; internal set; }
-		public static float unscaledDeltaTime { get { return Engine.frameSeconds; } }
-		public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
 	}
 
 	/// <summary>Not in Unity: the host's handle on the loop.</summary>
 	public static class Engine
 	{
 		/// <summary>Not in Unity: real seconds one Step() lasts.</summary>
-		public static float frameSeconds = 0.02f;
+		const float frameSeconds = 0.02f;
 
 		internal static List<GameObject> objects = new List<GameObject>();
-		internal static float levelLoadTime;
+		/// <summary>Counts changes to what the scene holds (objects, components, activity, parents, Awake, destroys); the scans below are kept until it moves.</summary>
+		internal static int changes;
+		static int sceneVersion = -1, liveVersion = -1;
+		static GameObject[] sceneObjects;
+		static List<MonoBehaviour> liveBehaviours;
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		static List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-		static Dictionary<string, MethodInfo[]> methodCache = new Dictionary<string, MethodInfo[]>();
+		static Dictionary<Type, Dictionary<string, MethodInfo[]>> methodCache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
 
 		class InvokeEntry
 		{
 			public MonoBehaviour owner;
 			public string method;
 			public float time;
-			public float repeat;
 		}
 
 		/// <summary>Not in Unity: runs one frame (fixed steps, Start, Update, coroutines, LateUpdate, OnGUI, destroys, level loads).</summary>
 		public static void Step()
 		{
 			Time.frameCount++;
-			Time.realtimeSinceStartup += frameSeconds;
 			Time.frameDelta = frameSeconds * Time.timeScale;
 			float target = Time.frameTime + Time.frameDelta;
 			RunStarts();
@@ -59,18 +58,16 @@ namespace UnityEngine
 				RunStarts();
 				CallAll("FixedUpdate");
 				Physics.Simulate(Time.fixedDeltaTime);
-				ResumeCoroutines(typeof(WaitForFixedUpdate));
 				Time.inFixedStep = false;
 			}
 			Time.frameTime = target;
 			RunStarts();
 			CallAll("Update");
 			RunInvokes();
-			ResumeCoroutines(null);
+			ResumeCoroutines();
 			CallAll("LateUpdate");
 			RenderCameras();
 			CallAll("OnGUI");
-			ResumeCoroutines(typeof(WaitForEndOfFrame));
 			Input.EndFrame();
 			GUI.EndFrame();
 			RunDestroys();
@@ -99,6 +96,7 @@ namespace UnityEngine
 				go.destroyed = true;
 			}
 			objects.Clear();
+			changes++;
 			coroutines.Clear();
 			invokes.Clear();
 			pendingDestroys.Clear();
@@ -108,7 +106,6 @@ namespace UnityEngine
 			Time.fixedTime = 0f;
 			Time.timeScale = 1f;
 			Time.frameCount = 0;
-			levelLoadTime = 0f;
 			Input.Reset();
 			GUI.Reset();
 		}
@@ -117,31 +114,30 @@ namespace UnityEngine
 		public static GameObject MarkPrefab(GameObject go)
 		{
 			go.isPrefab = true;
+			changes++;
 			return go;
 		}
 
-		internal static IEnumerable<GameObject> SceneObjects()
+		internal static GameObject[] SceneObjects()
 		{
-			foreach (GameObject go in objects.ToArray())
+			if (sceneVersion != changes)
 			{
-				if (go.inScene)
-				{
-					yield return go;
-				}
+				sceneObjects = objects.FindAll(go => go.inScene).ToArray();
+				sceneVersion = changes;
 			}
+			return sceneObjects;
 		}
 
-		/// <summary>Destroys every scene object not kept with DontDestroyOnLoad (LoadLevel).</summary>
+		/// <summary>Destroys every scene object (LoadLevel).</summary>
 		internal static void UnloadScene()
 		{
 			foreach (GameObject go in new List<GameObject>(SceneObjects()))
 			{
-				if (!go.destroyed && go.transform.parent == null && !go.dontDestroyOnLoad)
+				if (!go.destroyed && go.transform.parent == null)
 				{
 					DestroyNow(go);
 				}
 			}
-			levelLoadTime = Time.time;
 		}
 
 		// ---- lifecycle ----
@@ -152,6 +148,7 @@ namespace UnityEngine
 			if (!c.awoken)
 			{
 				c.awoken = true;
+				changes++;
 				if (mb != null)
 				{
 					CallMethod(mb, "Awake", null, false);
@@ -253,10 +250,14 @@ namespace UnityEngine
 
 		static List<MonoBehaviour> LiveBehaviours()
 		{
-			List<MonoBehaviour> list = new List<MonoBehaviour>();
-			foreach (GameObject go in objects.ToArray())
+			if (liveVersion == changes)
 			{
-				if (!go.inScene || !go.activeInHierarchy)
+				return liveBehaviours;
+			}
+			List<MonoBehaviour> list = new List<MonoBehaviour>();
+			foreach (GameObject go in SceneObjects())
+			{
+				if (!go.activeInHierarchy)
 				{
 					continue;
 				}
@@ -269,6 +270,8 @@ namespace UnityEngine
 					}
 				}
 			}
+			liveBehaviours = list;
+			liveVersion = changes;
 			return list;
 		}
 
@@ -301,13 +304,11 @@ namespace UnityEngine
 			}
 		}
 
-		// As Unity: each enabled camera renders after LateUpdate, lowest depth first, and the
-		// scripts on it get OnPreRender before and OnPostRender after.
+		// As Unity: each enabled camera renders after LateUpdate, and the scripts on it get
+		// OnPreRender before and OnPostRender after.
 		static void RenderCameras()
 		{
-			List<Camera> cameras = new List<Camera>(Camera.allCameras);
-			cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
-			foreach (Camera cam in cameras)
+			foreach (Camera cam in Camera.allCameras)
 			{
 				foreach (string message in new string[] { "OnPreRender", "OnPostRender" })
 				{
@@ -327,9 +328,14 @@ namespace UnityEngine
 
 		static MethodInfo[] Methods(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			Dictionary<string, MethodInfo[]> byName;
+			if (!methodCache.TryGetValue(type, out byName))
+			{
+				byName = new Dictionary<string, MethodInfo[]>();
+				methodCache[type] = byName;
+			}
 			MethodInfo[] found;
-			if (!methodCache.TryGetValue(key, out found))
+			if (!byName.TryGetValue(name, out found))
 			{
 				List<MethodInfo> list = new List<MethodInfo>();
 				for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -343,7 +349,7 @@ namespace UnityEngine
 					}
 				}
 				found = list.ToArray();
-				methodCache[key] = found;
+				byName[name] = found;
 			}
 			return found;
 		}
@@ -408,7 +414,7 @@ namespace UnityEngine
 			}
 			if (startCoroutine && result is IEnumerator)
 			{
-				return StartCoroutine(mb, (IEnumerator)result, name);
+				return StartCoroutine(mb, (IEnumerator)result);
 			}
 			return result;
 		}
@@ -453,19 +459,9 @@ namespace UnityEngine
 
 		// ---- invokes ----
 
-		internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour mb, string method, float delay)
 		{
-			invokes.Add(new InvokeEntry { owner = mb, method = method, time = Time.time + delay, repeat = repeat });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour mb, string method)
-		{
-			invokes.RemoveAll(i => i.owner == (object)mb && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour mb, string method)
-		{
-			return invokes.Exists(i => i.owner == (object)mb && (method == null || i.method == method));
+			invokes.Add(new InvokeEntry { owner = mb, method = method, time = Time.time + delay });
 		}
 
 		static void RunInvokes()
@@ -477,99 +473,53 @@ namespace UnityEngine
 					invokes.Remove(entry);
 					continue;
 				}
-				if (Time.time + 1e-5f < entry.time || !invokes.Contains(entry))
+				if (Time.time + 1e-5f < entry.time)
 				{
 					continue;
 				}
-				if (entry.repeat > 0f)
-				{
-					entry.time += entry.repeat;
-				}
-				else
-				{
-					invokes.Remove(entry);
-				}
+				invokes.Remove(entry);
 				CallMethod(entry.owner, entry.method, null, false);
 			}
 		}
 
 		// ---- coroutines ----
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
-			Coroutine co = new Coroutine { owner = mb, routine = routine, methodName = methodName };
-			co.stack.Push(routine);
+			Coroutine co = new Coroutine { owner = mb, routine = routine };
 			coroutines.Add(co);
 			Advance(co);
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour mb, Predicate<Coroutine> match)
-		{
-			foreach (Coroutine co in coroutines.ToArray())
-			{
-				if (co.owner == (object)mb && match(co))
-				{
-					co.done = true;
-					coroutines.Remove(co);
-				}
-			}
-		}
-
 		static void Advance(Coroutine co)
 		{
-			while (true)
+			bool moved;
+			try
 			{
-				IEnumerator top = co.stack.Peek();
-				bool moved;
-				try
-				{
-					moved = top.MoveNext();
-				}
-				catch (Exception e)
-				{
-					Debug.LogError(e.ToString());
-					moved = false;
-					co.stack.Clear();
-					co.stack.Push(top);
-				}
-				if (co.done)
-				{
-					return;
-				}
-				if (!moved)
-				{
-					co.stack.Pop();
-					if (co.stack.Count == 0)
-					{
-						co.done = true;
-						coroutines.Remove(co);
-						return;
-					}
-					continue;
-				}
-				object current = top.Current;
-				if (current is IEnumerator)
-				{
-					co.stack.Push((IEnumerator)current);
-					continue;
-				}
-				if (current is Coroutine && ((Coroutine)current).done)
-				{
-					continue;
-				}
-				co.waitingFor = current;
-				co.yieldFrame = Time.frameCount;
-				co.resumeAt = current is WaitForSeconds ? Time.time + ((WaitForSeconds)current).seconds : 0f;
+				moved = co.routine.MoveNext();
+			}
+			catch (Exception e)
+			{
+				Debug.LogError(e.ToString());
+				moved = false;
+			}
+			if (!moved)
+			{
+				coroutines.Remove(co);
 				return;
 			}
+			object current = co.routine.Current;
+			co.waitingFor = current;
+			co.yieldFrame = Time.frameCount;
+			co.resumeAt = current is WaitForSeconds ? Time.time + ((WaitForSeconds)current).seconds : 0f;
 		}
 
-		static void ResumeCoroutines(Type kind)
+		static void ResumeCoroutines()
 		{
 			foreach (Coroutine co in coroutines.ToArray())
 			{
-				if (co.done || !coroutines.Contains(co))
+				if (!coroutines.Contains(co))
 				{
 					continue;
 				}
@@ -580,21 +530,18 @@ namespace UnityEngine
 				}
 				object wait = co.waitingFor;
 				bool ready;
-				if (kind != null)
-				{
-					ready = wait != null && wait.GetType() == kind;
-				}
-				else if (wait is WaitForSeconds)
+				if (wait is WaitForSeconds)
 				{
 					ready = Time.time + 1e-5f >= co.resumeAt;
 				}
 				else if (wait is Coroutine)
 				{
-					ready = ((Coroutine)wait).done;
+					// As Unity: yielding a coroutine waits until it has finished.
+					ready = !coroutines.Contains((Coroutine)wait);
 				}
 				else
 				{
-					ready = !(wait is WaitForFixedUpdate) && !(wait is WaitForEndOfFrame) && co.yieldFrame < Time.frameCount;
+					ready = co.yieldFrame < Time.frameCount;
 				}
 				if (ready)
 				{
@@ -659,6 +606,7 @@ namespace UnityEngine
 				}
 				c.gameObject.components.Remove(c);
 				c.destroyed = true;
+				changes++;
 			}
 			else
 			{
@@ -696,6 +644,7 @@ namespace UnityEngine
 			}
 			go.destroyed = true;
 			objects.Remove(go);
+			changes++;
 		}
 	}
 }

@@ -7,31 +7,7 @@ namespace UnityEngine
 	{
 		static List<string> pendingClicks = new List<string>();
 
-		public static Color color = Color.white;
-
-		public static void Label(Rect position, string text)
-		{
-		}
-
-		public static void Box(Rect position, string text)
-		{
-		}
-
-		public static void DrawTexture(Rect position, Texture image)
-		{
-		}
-
-		public static bool Button(Rect position, string text)
-		{
-			return TakeClick(text);
-		}
-
-		public static bool Toggle(Rect position, bool value, string text)
-		{
-			return TakeClick(text) ? !value : value;
-		}
-
-		// Not in Unity: host hook, the next Button (or Toggle) drawn with this label is clicked.
+		// Not in Unity: host hook, the next Button drawn with this label is clicked.
 		public static void Click(string label)
 		{
 			pendingClicks.Add(label);
@@ -57,22 +33,9 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options)
-		{
-		}
-
-		public static void Box(string text, params GUILayoutOption[] options)
-		{
-		}
-
 		public static bool Button(string text, params GUILayoutOption[] options)
 		{
 			return GUI.TakeClick(text);
-		}
-
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options)
-		{
-			return GUI.TakeClick(text) ? !value : value;
 		}
 
 		public static void BeginArea(Rect screenRect)
@@ -88,14 +51,6 @@ namespace UnityEngine
 		}
 
 		public static void EndVertical()
-		{
-		}
-
-		public static void BeginHorizontal(params GUILayoutOption[] options)
-		{
-		}
-
-		public static void EndHorizontal()
 		{
 		}
 	}

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal List<Component> components = new List<Component>();
 		[NonSerialized] internal bool constructing;
-		[NonSerialized] internal bool dontDestroyOnLoad;
 		[NonSerialized] internal bool isPrefab;
 		bool activeFlag = true;
 		Transform myTransform;
@@ -40,16 +39,12 @@ namespace UnityEngine
 			myTransform = new Transform();
 			Attach(myTransform);
 			Engine.objects.Add(this);
+			Engine.changes++;
 		}
 
 		public Transform transform
 		{
 			get { return myTransform; }
-		}
-
-		public GameObject gameObject
-		{
-			get { return this; }
 		}
 
 		internal bool inScene
@@ -70,12 +65,12 @@ namespace UnityEngine
 		public bool active
 		{
 			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		internal void SetActiveFlag(bool value)
 		{
 			activeFlag = value;
+			Engine.changes++;
 		}
 
 		public void SetActive(bool value)
@@ -86,22 +81,15 @@ namespace UnityEngine
 			}
 			List<GameObject> before = Engine.ActiveHierarchy(this);
 			activeFlag = value;
+			Engine.changes++;
 			Engine.ActivationChanged(this, before);
-		}
-
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform child in myTransform.children.ToArray())
-			{
-				child.gameObject.SetActiveRecursively(state);
-			}
-			SetActive(state);
 		}
 
 		internal void Attach(Component component)
 		{
 			component.owner = this;
 			components.Add(component);
+			Engine.changes++;
 		}
 
 		public Component AddComponent(Type componentType)
@@ -152,18 +140,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components)
-			{
-				if (c.GetType().Name == type && !c.destroyed)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public Component[] GetComponents(Type type)
 		{
 			return components.FindAll(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
@@ -208,30 +184,23 @@ namespace UnityEngine
 			return (T)(object)GetComponentInChildren(typeof(T));
 		}
 
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+		public T[] GetComponentsInChildren<T>()
 		{
 			List<Component> list = new List<Component>();
-			CollectInChildren(type, includeInactive, list);
-			return list.ToArray();
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-		{
-			List<Component> list = new List<Component>();
-			CollectInChildren(typeof(T), includeInactive, list);
+			CollectInChildren(typeof(T), list);
 			return list.ConvertAll(c => (T)(object)c).ToArray();
 		}
 
-		void CollectInChildren(Type type, bool includeInactive, List<Component> list)
+		void CollectInChildren(Type type, List<Component> list)
 		{
-			if (!includeInactive && !activeInHierarchy)
+			if (!activeInHierarchy)
 			{
 				return;
 			}
 			list.AddRange(GetComponents(type));
 			foreach (Transform child in myTransform.children)
 			{
-				child.gameObject.CollectInChildren(type, includeInactive, list);
+				child.gameObject.CollectInChildren(type, list);
 			}
 		}
 
@@ -258,21 +227,6 @@ namespace UnityEngine
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
 			BroadcastMessage(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			for (Transform t = myTransform; t != null; t = t.parent)
-			{
-				received |= Engine.Send(t.gameObject, methodName, value);
-			}
-			Engine.CheckReceiver(received, methodName, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
 		}
 
 		public static GameObject Find(string name)
@@ -304,23 +258,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> list = new List<GameObject>();
 			foreach (GameObject go in Engine.SceneObjects())
 			{
-				if (go.activeInHierarchy && go.tag == tag)
+				if (go.tag == tag && go.activeInHierarchy)
 				{
 					list.Add(go);
 				}
@@ -331,14 +274,8 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 	}
 
 	public enum SendMessageOptions

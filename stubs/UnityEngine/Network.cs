@@ -7,37 +7,13 @@ namespace UnityEngine
 {
 	public enum NetworkConnectionError
 	{
-		InternalDirectConnectFailed = -5,
-		EmptyConnectTarget = -4,
-		IncorrectParameters = -3,
-		CreateSocketOrThreadFailure = -2,
-		AlreadyConnectedToAnotherServer = -1,
 		NoError = 0,
-		ConnectionFailed = 15,
-		TooManyConnectedPlayers = 18,
-		RSAPublicKeyMismatch = 21,
-		ConnectionBanned = 22,
-		InvalidPassword = 23,
-		NATTargetNotConnected = 69,
-		NATTargetConnectionLost = 71,
-		NATPunchthroughFailed = 73
-	}
-
-	public enum NetworkPeerType
-	{
-		Disconnected = 0,
-		Server = 1,
-		Client = 2,
-		Connecting = 3
+		ConnectionFailed = 15
 	}
 
 	public enum RPCMode
 	{
-		Server = 0,
-		Others = 1,
-		All = 2,
-		OthersBuffered = 5,
-		AllBuffered = 6
+		Others = 1
 	}
 
 	[AttributeUsage(AttributeTargets.Method)]
@@ -48,29 +24,15 @@ namespace UnityEngine
 	public struct NetworkPlayer
 	{
 		int index;
-		string address;
-		int portNumber;
 
-		internal NetworkPlayer(int index, string address, int port)
+		internal NetworkPlayer(int index)
 		{
 			this.index = index;
-			this.address = address;
-			this.portNumber = port;
 		}
 
 		public string guid
 		{
 			get { return "player" + index; }
-		}
-
-		public string ipAddress
-		{
-			get { return address; }
-		}
-
-		public int port
-		{
-			get { return portNumber; }
 		}
 
 		public override string ToString()
@@ -91,16 +53,6 @@ namespace UnityEngine
 		public static NetworkViewID unassigned
 		{
 			get { return new NetworkViewID(0); }
-		}
-
-		public static bool operator ==(NetworkViewID a, NetworkViewID b)
-		{
-			return a.id == b.id;
-		}
-
-		public static bool operator !=(NetworkViewID a, NetworkViewID b)
-		{
-			return a.id != b.id;
 		}
 
 		public override bool Equals(object other)
@@ -132,13 +84,9 @@ namespace UnityEngine
 		static int lastViewID;
 		static int lastPlayer;
 
-		public static NetworkPeerType peerType { get; private set; }
-
 		public static bool isServer { get; private set; }
 
 		public static bool isClient { get; private set; }
-
-		public static NetworkPlayer player { get; private set; }
 
 		public static NetworkPlayer[] connections
 		{
@@ -148,9 +96,7 @@ namespace UnityEngine
 		public static NetworkConnectionError InitializeServer(int connections, int listenPort, bool useNat)
 		{
 			isServer = true;
-			peerType = NetworkPeerType.Server;
 			serverPort = listenPort;
-			player = new NetworkPlayer(0, "127.0.0.1", listenPort);
 			Send("OnServerInitialized", null);
 			return NetworkConnectionError.NoError;
 		}
@@ -163,7 +109,7 @@ namespace UnityEngine
 				Send("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
 				return NetworkConnectionError.NoError;
 			}
-			NetworkPlayer client = new NetworkPlayer(++lastPlayer, "127.0.0.1", remotePort);
+			NetworkPlayer client = new NetworkPlayer(++lastPlayer);
 			clients.Add(client);
 			isClient = true;
 			Send("OnConnectedToServer", null);
@@ -191,8 +137,6 @@ namespace UnityEngine
 			clients.Clear();
 			isServer = false;
 			isClient = false;
-			peerType = NetworkPeerType.Disconnected;
-			player = new NetworkPlayer();
 		}
 
 		// Sends a message to every scene GameObject (no receiver needed).

@@ -19,8 +19,6 @@ namespace UnityEngine
 			set { objectName = value; }
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		public int GetInstanceID()
 		{
 			return instanceID;
@@ -88,11 +86,6 @@ namespace UnityEngine
 			return Cloner.Clone(original, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Cloner.Clone(original, null, null);
-		}
-
 		public static void Destroy(Object obj)
 		{
 			Destroy(obj, 0f);
@@ -111,24 +104,6 @@ namespace UnityEngine
 			if (!IsNull(obj))
 			{
 				Engine.DestroyNow(obj);
-			}
-		}
-
-		public static void DestroyObject(Object obj, float t = 0f)
-		{
-			Destroy(obj, t);
-		}
-
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject;
-			if (go == null && target is Component)
-			{
-				go = ((Component)target).gameObject;
-			}
-			if (go != null)
-			{
-				go.transform.root.gameObject.dontDestroyOnLoad = true;
 			}
 		}
 
@@ -176,21 +151,6 @@ namespace UnityEngine
 		{
 			return (T)FindObjectOfType(typeof(T));
 		}
-	}
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute
-	{
-	}
-
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSave = 4,
-		NotEditable = 8,
-		HideAndDontSave = 13,
 	}
 
 	/// <summary>Instantiate: clones a hierarchy and its components as Unity's serializer would.</summary>
@@ -279,7 +239,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (field.GetValue(component) != null || field.IsNotSerialized || field.IsInitOnly || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false))
+					if (field.GetValue(component) != null || field.IsNotSerialized || field.IsInitOnly || !field.IsPublic
 						|| !IsSerializable(field.FieldType) || typeof(Object).IsAssignableFrom(field.FieldType))
 					{
 						continue;
@@ -313,7 +273,7 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					if (!builtIn && ((!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || !IsSerializable(field.FieldType)))
+					if (!builtIn && (!field.IsPublic || !IsSerializable(field.FieldType)))
 					{
 						continue;
 					}
@@ -392,7 +352,7 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (field.IsNotSerialized || field.IsInitOnly || (!field.IsPublic && !field.IsDefined(typeof(SerializeField), false)) || !IsSerializable(field.FieldType))
+					if (field.IsNotSerialized || field.IsInitOnly || !field.IsPublic || !IsSerializable(field.FieldType))
 					{
 						continue;
 					}

@@ -4,43 +4,21 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode
-	{
-		Force = 0,
-		Acceleration = 5,
-		Impulse = 1,
-		VelocityChange = 2,
-	}
-
-	[Flags]
 	public enum RigidbodyConstraints
 	{
 		None = 0,
-		FreezePositionX = 2,
-		FreezePositionY = 4,
-		FreezePositionZ = 8,
-		FreezePosition = 14,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
 		FreezeRotation = 112,
-		FreezeAll = 126,
 	}
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public float mass = 1f;
 		public float drag;
-		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public bool detectCollisions = true;
-		public float maxAngularVelocity = 7f;
 		public RigidbodyConstraints constraints;
 		[NonSerialized] internal Vector3 force;
-		[NonSerialized] internal Vector3 torque;
 		[NonSerialized] internal Vector3 previousPosition;
 
 		public bool freezeRotation
@@ -49,104 +27,23 @@ namespace UnityEngine
 			set { constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
 		}
 
-		public Vector3 position
+		// As Unity's ForceMode.Force: applied over the next fixed step, divided by the mass.
+		public void AddForce(Vector3 force)
 		{
-			get { return transform.position; }
-			set { transform.position = value; }
-		}
-
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
-		}
-
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: this.force += force / mass; break;
-				case ForceMode.Acceleration: this.force += force; break;
-				case ForceMode.Impulse: velocity += force / mass; break;
-				case ForceMode.VelocityChange: velocity += force; break;
-			}
-		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(new Vector3(x, y, z), mode);
-		}
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
-		{
-			AddForce(transform.TransformDirection(force), mode);
-		}
-
-		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: this.torque += torque / mass; break;
-				case ForceMode.Acceleration: this.torque += torque; break;
-				case ForceMode.Impulse: angularVelocity += torque / mass; break;
-				case ForceMode.VelocityChange: angularVelocity += torque; break;
-			}
-		}
-
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-		{
-			AddTorque(transform.TransformDirection(torque), mode);
-		}
-
-		public void MovePosition(Vector3 position)
-		{
-			transform.position = position;
-		}
-
-		public void MoveRotation(Quaternion rotation)
-		{
-			transform.rotation = rotation;
-		}
-
-		public void Sleep()
-		{
-			velocity = Vector3.zero;
-			angularVelocity = Vector3.zero;
-		}
-
-		public void WakeUp()
-		{
+			this.force += force / mass;
 		}
 
 		internal void Integrate(float dt)
 		{
 			if (isKinematic)
 			{
-				force = torque = Vector3.zero;
+				force = Vector3.zero;
 				return;
 			}
 			velocity += (force + (useGravity ? Physics.gravity : Vector3.zero)) * dt;
 			velocity *= Mathf.Max(0f, 1f - drag * dt);
-			angularVelocity += torque * dt;
-			angularVelocity *= Mathf.Max(0f, 1f - angularDrag * dt);
-			if (angularVelocity.magnitude > maxAngularVelocity)
-			{
-				angularVelocity = angularVelocity.normalized * maxAngularVelocity;
-			}
-			force = torque = Vector3.zero;
-			velocity = Freeze(velocity, RigidbodyConstraints.FreezePositionX, RigidbodyConstraints.FreezePositionY, RigidbodyConstraints.FreezePositionZ);
-			angularVelocity = Freeze(angularVelocity, RigidbodyConstraints.FreezeRotationX, RigidbodyConstraints.FreezeRotationY, RigidbodyConstraints.FreezeRotationZ);
+			force = Vector3.zero;
 			transform.position += velocity * dt;
-			float angle = angularVelocity.magnitude * dt * Mathf.Rad2Deg;
-			if (angle > 0f)
-			{
-				transform.rotation = Quaternion.AngleAxis(angle, angularVelocity) * transform.rotation;
-			}
-		}
-
-		Vector3 Freeze(Vector3 v, RigidbodyConstraints x, RigidbodyConstraints y, RigidbodyConstraints z)
-		{
-			return new Vector3((constraints & x) != 0 ? 0f : v.x, (constraints & y) != 0 ? 0f : v.y, (constraints & z) != 0 ? 0f : v.z);
 		}
 	}
 
@@ -173,12 +70,11 @@ namespace UnityEngine
 
 		/// <summary>Half extents in local space before scale; a sphere reports its radius on every axis.</summary>
 		internal virtual Vector3 LocalHalfSize { get { return Vector3.zero; } }
-		internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
 		internal virtual bool IsSphere { get { return false; } }
 
 		internal Vector3 WorldCenter
 		{
-			get { return transform.TransformPoint(LocalCenter); }
+			get { return transform.position; }
 		}
 
 		internal float WorldRadius
@@ -210,100 +106,36 @@ namespace UnityEngine
 				return new Bounds(WorldCenter, extents * 2f);
 			}
 		}
-
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			Bounds b = bounds;
-			return Vector3.Max(b.min, Vector3.Min(b.max, position));
-		}
 	}
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
 		internal override Vector3 LocalHalfSize { get { return size * 0.5f; } }
-		internal override Vector3 LocalCenter { get { return center; } }
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 		internal override Vector3 LocalHalfSize { get { return new Vector3(radius, radius, radius); } }
-		internal override Vector3 LocalCenter { get { return center; } }
 		internal override bool IsSphere { get { return true; } }
-	}
-
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f;
-		public float height = 2f;
-		public int direction = 1;
-
-		internal override Vector3 LocalHalfSize
-		{
-			get
-			{
-				float half = Mathf.Max(radius, height * 0.5f);
-				return new Vector3(direction == 0 ? half : radius, direction == 1 ? half : radius, direction == 2 ? half : radius);
-			}
-		}
-
-		internal override Vector3 LocalCenter { get { return center; } }
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-		internal override Vector3 LocalHalfSize { get { return sharedMesh == null ? Vector3.zero : sharedMesh.bounds.extents; } }
-		internal override Vector3 LocalCenter { get { return sharedMesh == null ? Vector3.zero : sharedMesh.bounds.center; } }
-	}
-
-	public struct ContactPoint
-	{
-		public Vector3 point;
-		public Vector3 normal;
-		public Collider thisCollider;
-		public Collider otherCollider;
 	}
 
 	public class Collision
 	{
 		public Collider collider;
 		public Rigidbody rigidbody;
-		public Vector3 relativeVelocity;
-		public ContactPoint[] contacts;
 
 		public GameObject gameObject
 		{
 			get { return collider.gameObject; }
 		}
-
-		public Transform transform
-		{
-			get { return collider.transform; }
-		}
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point;
-		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-
-		public Transform transform
-		{
-			get { return collider == null ? null : collider.transform; }
-		}
-
-		public Rigidbody rigidbody
-		{
-			get { return collider == null ? null : collider.attachedRigidbody; }
-		}
 	}
 
 	public struct LayerMask
@@ -311,33 +143,15 @@ namespace UnityEngine
 		/// <summary>Unity's built-in layers and the project's own (set in its TagManager settings).</summary>
 		static readonly string[] layerNames = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Bullets", "GUI" };
 
-		public int value;
-
-		public static implicit operator int(LayerMask mask)
-		{
-			return mask.value;
-		}
-
-		public static implicit operator LayerMask(int value)
-		{
-			return new LayerMask { value = value };
-		}
-
 		public static int NameToLayer(string layerName)
 		{
 			return Array.IndexOf(layerNames, layerName);
-		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < layerNames.Length ? layerNames[layer] : "";
 		}
 	}
 
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
-		public const int DefaultRaycastLayers = ~(1 << 2);
 		static HashSet<long> ignoredPairs = new HashSet<long>();
 		static HashSet<long> touching = new HashSet<long>();
 
@@ -353,16 +167,9 @@ namespace UnityEngine
 			return x < y ? ((long)x << 32) | (uint)y : ((long)y << 32) | (uint)x;
 		}
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
+		public static void IgnoreCollision(Collider collider1, Collider collider2)
 		{
-			if (ignore)
-			{
-				ignoredPairs.Add(Key(collider1, collider2));
-			}
-			else
-			{
-				ignoredPairs.Remove(Key(collider1, collider2));
-			}
+			ignoredPairs.Add(Key(collider1, collider2));
 		}
 
 		static List<Collider> LiveColliders()
@@ -387,7 +194,6 @@ namespace UnityEngine
 		/// <summary>Moves the bodies one fixed step, then sends enter messages for pairs that started to touch.</summary>
 		internal static void Simulate(float dt)
 		{
-			List<Rigidbody> bodies = new List<Rigidbody>();
 			foreach (GameObject go in Engine.SceneObjects())
 			{
 				Rigidbody body = go.activeInHierarchy ? go.GetComponent<Rigidbody>() : null;
@@ -395,24 +201,53 @@ namespace UnityEngine
 				{
 					body.previousPosition = body.transform.position;
 					body.Integrate(dt);
-					bodies.Add(body);
 				}
 			}
 			List<Collider> colliders = LiveColliders();
+			int n = colliders.Count;
+			// Per collider, once a step: its body, its motion this step, its centre and a reach that no
+			// overlap test can exceed; pairs farther apart than their reaches and motion are skipped.
+			Rigidbody[] bodyOf = new Rigidbody[n];
+			Vector3[] motion = new Vector3[n], centre = new Vector3[n];
+			float[] reach = new float[n];
+			List<int> withBody = new List<int>();
+			for (int i = 0; i < n; i++)
+			{
+				bodyOf[i] = colliders[i].attachedRigidbody;
+				motion[i] = Motion(bodyOf[i]);
+				centre[i] = colliders[i].WorldCenter;
+				reach[i] = colliders[i].bounds.size.magnitude * 0.5f;
+				if (bodyOf[i] != null)
+				{
+					withBody.Add(i);
+				}
+			}
 			HashSet<long> now = new HashSet<long>();
 			List<Collider[]> entered = new List<Collider[]>();
-			for (int i = 0; i < colliders.Count; i++)
+			int next = 0;
+			for (int i = 0; i < n; i++)
 			{
-				for (int j = i + 1; j < colliders.Count; j++)
+				while (next < withBody.Count && withBody[next] <= i)
 				{
+					next++;
+				}
+				// A pair needs at least one body: a collider without one is only paired with later ones that have one.
+				int count = bodyOf[i] != null ? n - i - 1 : withBody.Count - next;
+				for (int k = 0; k < count; k++)
+				{
+					int j = bodyOf[i] != null ? i + 1 + k : withBody[next + k];
 					Collider a = colliders[i], b = colliders[j];
-					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra == null && rb == null) || ra == rb || ignoredPairs.Contains(Key(a, b)))
+					Rigidbody ra = bodyOf[i], rb = bodyOf[j];
+					if (ra == rb || ignoredPairs.Contains(Key(a, b)))
 					{
 						continue;
 					}
-					Vector3 normal;
-					if (Overlapping(a, b, Motion(ra), Motion(rb), out normal))
+					Vector3 relative = motion[i] - motion[j];
+					if ((centre[i] - centre[j]).magnitude > reach[i] + reach[j] + relative.magnitude + 0.01f)
+					{
+						continue;
+					}
+					if (Overlapping(a, b, motion[i], motion[j]))
 					{
 						long key = Key(a, b);
 						now.Add(key);
@@ -436,9 +271,10 @@ namespace UnityEngine
 					SendTrigger(a, b);
 					SendTrigger(b, a);
 				}
-				else
+				// As Unity: collision messages need a non-kinematic body on one side.
+				else if (Moves(a) || Moves(b))
 				{
-					Collision forA = MakeCollision(a, b), forB = MakeCollision(b, a);
+					Collision forA = MakeCollision(b), forB = MakeCollision(a);
 					Resolve(a, b);
 					Engine.Send(Receiver(a), "OnCollisionEnter", forA);
 					Engine.Send(Receiver(b), "OnCollisionEnter", forB);
@@ -449,6 +285,12 @@ namespace UnityEngine
 		static Vector3 Motion(Rigidbody body)
 		{
 			return body == null ? Vector3.zero : body.transform.position - body.previousPosition;
+		}
+
+		static bool Moves(Collider c)
+		{
+			Rigidbody body = c.attachedRigidbody;
+			return body != null && !body.isKinematic;
 		}
 
 		static GameObject Receiver(Collider c)
@@ -471,28 +313,20 @@ namespace UnityEngine
 			}
 		}
 
-		static Collision MakeCollision(Collider self, Collider other)
+		static Collision MakeCollision(Collider other)
 		{
-			Rigidbody mine = self.attachedRigidbody, theirs = other.attachedRigidbody;
-			Vector3 normal = self.WorldCenter - other.WorldCenter;
-			return new Collision {
-				collider = other,
-				rigidbody = theirs,
-				relativeVelocity = (mine == null ? Vector3.zero : mine.velocity) - (theirs == null ? Vector3.zero : theirs.velocity),
-				contacts = new ContactPoint[] { new ContactPoint { point = other.ClosestPointOnBounds(self.WorldCenter), normal = normal.normalized, thisCollider = self, otherCollider = other } },
-			};
+			return new Collision { collider = other, rigidbody = other.attachedRigidbody };
 		}
 
 		/// <summary>A plain response: a moving body that strikes a static or kinematic one loses its speed into the surface.</summary>
 		static void Resolve(Collider a, Collider b)
 		{
-			Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-			bool aMoves = ra != null && !ra.isKinematic, bMoves = rb != null && !rb.isKinematic;
+			bool aMoves = Moves(a), bMoves = Moves(b);
 			if (aMoves == bMoves)
 			{
 				return;
 			}
-			Rigidbody body = aMoves ? ra : rb;
+			Rigidbody body = (aMoves ? a : b).attachedRigidbody;
 			Vector3 normal = ((aMoves ? a : b).WorldCenter - (aMoves ? b : a).WorldCenter).normalized;
 			float into = Vector3.Dot(body.velocity, normal);
 			if (into < 0f)
@@ -501,7 +335,7 @@ namespace UnityEngine
 			}
 		}
 
-		static bool Overlapping(Collider a, Collider b, Vector3 motionA, Vector3 motionB, out Vector3 normal)
+		static bool Overlapping(Collider a, Collider b, Vector3 motionA, Vector3 motionB)
 		{
 			Vector3 relative = motionA - motionB;
 			float smallest = Mathf.Max(0.05f, Mathf.Min(Smallest(a), Smallest(b)));
@@ -509,12 +343,11 @@ namespace UnityEngine
 			for (int s = 0; s <= steps; s++)
 			{
 				Vector3 back = -relative * (1f - (float)s / steps);
-				if (Overlap(a, back, b, out normal))
+				if (Overlap(a, back, b))
 				{
 					return true;
 				}
 			}
-			normal = Vector3.zero;
 			return false;
 		}
 
@@ -524,10 +357,9 @@ namespace UnityEngine
 			return Mathf.Min(size.x, Mathf.Min(size.y, size.z));
 		}
 
-		static bool Overlap(Collider a, Vector3 offsetA, Collider b, out Vector3 normal)
+		static bool Overlap(Collider a, Vector3 offsetA, Collider b)
 		{
 			Vector3 ca = a.WorldCenter + offsetA, cb = b.WorldCenter;
-			normal = (ca - cb).normalized;
 			if (a.IsSphere && b.IsSphere)
 			{
 				float r = a.WorldRadius + b.WorldRadius;
@@ -550,7 +382,7 @@ namespace UnityEngine
 			return ba.Intersects(b.bounds);
 		}
 
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			float best = distance;
@@ -577,16 +409,10 @@ namespace UnityEngine
 				{
 					best = t;
 					hit = true;
-					Vector3 point = ray.origin + dir * t;
-					hitInfo = new RaycastHit { point = point, distance = t, collider = c, normal = (point - c.WorldCenter).normalized };
+					hitInfo = new RaycastHit { distance = t, collider = c };
 				}
 			}
 			return hit;
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return SphereCast(ray, 0f, out hitInfo, distance, layerMask);
 		}
 
 		static float RaySphere(Vector3 origin, Vector3 dir, Vector3 centre, float r)

@@ -18,12 +18,6 @@ namespace UnityEngine
 			return Store().TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			object value;
-			return Store().TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			object value;
@@ -31,11 +25,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value)
-		{
-			Set(key, value);
-		}
-
-		public static void SetFloat(string key, float value)
 		{
 			Set(key, value);
 		}
@@ -54,17 +43,6 @@ namespace UnityEngine
 		{
 			Store().Remove(key);
 			Write();
-		}
-
-		public static void DeleteAll()
-		{
-			Store().Clear();
-			Write();
-		}
-
-		// Every change is already written.
-		public static void Save()
-		{
 		}
 
 		static string FilePath()

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public struct Quaternion
 	{
-		public const float kEpsilon = 1E-06f;
-
 		public float x;
 		public float y;
 		public float z;
@@ -195,18 +193,6 @@ namespace UnityEngine
 			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
 		}
 
-		public static Quaternion Lerp(Quaternion from, Quaternion to, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float sign = Dot(from, to) < 0f ? -1f : 1f;
-			Quaternion q = new Quaternion(
-				from.x + (sign * to.x - from.x) * t,
-				from.y + (sign * to.y - from.y) * t,
-				from.z + (sign * to.z - from.z) * t,
-				from.w + (sign * to.w - from.w) * t);
-			return Normalize(q);
-		}
-
 		public static Quaternion Slerp(Quaternion from, Quaternion to, float t)
 		{
 			return SlerpUnclamped(from, to, Mathf.Clamp01(t));
@@ -235,17 +221,6 @@ namespace UnityEngine
 				b = Mathf.Sin(t * theta) / sin;
 			}
 			return Normalize(new Quaternion(a * from.x + b * to.x, a * from.y + b * to.y, a * from.z + b * to.z, a * from.w + b * to.w));
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-			{
-				return to;
-			}
-			float t = Mathf.Min(1f, maxDegreesDelta / angle);
-			return SlerpUnclamped(from, to, t);
 		}
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)

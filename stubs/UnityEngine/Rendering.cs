@@ -14,8 +14,7 @@ namespace UnityEngine
 	public enum FilterMode
 	{
 		Point,
-		Bilinear,
-		Trilinear
+		Bilinear
 	}
 
 	public class Shader : Object
@@ -112,26 +111,12 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		Vector3[] positions = new Vector3[2];
-		// Not in Unity 4: the colours last given to SetColors, for the host to read.
-		public Color startColor = Color.white;
-		public Color endColor = Color.white;
-
 		public void SetPosition(int index, Vector3 position)
 		{
-			positions[index] = position;
-		}
-
-		// Not in Unity 4: reads back a position set by SetPosition.
-		public Vector3 GetPosition(int index)
-		{
-			return positions[index];
 		}
 
 		public void SetColors(Color start, Color end)
 		{
-			startColor = start;
-			endColor = end;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Screen (Unity 4 API): a fixed-size screen the host can resize.
+// Stand-in for UnityEngine's Screen (Unity 4 API): a fixed-size screen.
 namespace UnityEngine
 {
 	public static class Screen
@@ -17,12 +17,5 @@ namespace UnityEngine
 		}
 
 		public static bool lockCursor;
-
-		// Unity's call; the host uses it to set width and height (fullscreen is ignored).
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			widthValue = width;
-			heightValue = height;
-		}
 	}
 }

@@ -10,12 +10,6 @@ namespace UnityEngine
 	{
 		float[,] heights = new float[33, 33];
 
-		public int heightmapResolution
-		{
-			get { return heights.GetLength(0); }
-			set { heights = new float[value, value]; }
-		}
-
 		public int heightmapWidth
 		{
 			get { return heights.GetLength(1); }

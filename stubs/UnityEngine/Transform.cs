@@ -63,45 +63,38 @@ namespace UnityEngine
 		public Vector3 forward
 		{
 			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
 		}
 
 		public Vector3 right
 		{
 			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
 		}
 
 		public Vector3 up
 		{
 			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
 		}
 
 		public Transform parent
 		{
 			get { return parentTransform; }
-			set { SetParent(value, true); }
-		}
-
-		public void SetParent(Transform newParent, bool worldPositionStays = true)
-		{
-			if (newParent == parentTransform)
+			set
 			{
-				return;
-			}
-			Vector3 worldPos = position;
-			Quaternion worldRot = rotation;
-			Vector3 worldScale = lossyScale;
-			List<GameObject> before = Engine.ActiveHierarchy(gameObject);
-			AttachTo(newParent);
-			if (worldPositionStays)
-			{
+				// As Unity: the world position, rotation and scale stay.
+				if (value == parentTransform)
+				{
+					return;
+				}
+				Vector3 worldPos = position;
+				Quaternion worldRot = rotation;
+				Vector3 worldScale = lossyScale;
+				List<GameObject> before = Engine.ActiveHierarchy(gameObject);
+				AttachTo(value);
 				position = worldPos;
 				rotation = worldRot;
 				localScl = parentTransform == null ? worldScale : Vector3.Scale(worldScale, Inverse(parentTransform.lossyScale));
+				Engine.ActivationChanged(gameObject, before);
 			}
-			Engine.ActivationChanged(gameObject, before);
 		}
 
 		/// <summary>Relinks without keeping the world placement or sending activation messages.</summary>
@@ -112,6 +105,7 @@ namespace UnityEngine
 				parentTransform.children.Remove(this);
 			}
 			parentTransform = newParent;
+			Engine.changes++;
 			if (newParent != null)
 			{
 				newParent.children.Add(this);
@@ -161,31 +155,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		public Transform FindChild(string name)
-		{
-			return Find(name);
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; t != null; t = t.parentTransform)
-			{
-				if (t == parent)
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform child in children.ToArray())
-			{
-				child.parent = null;
-			}
-		}
-
 		/// <summary>Walks the live child list by index, as Unity's does.</summary>
 		public IEnumerator GetEnumerator()
 		{
@@ -200,11 +169,6 @@ namespace UnityEngine
 			return position + rotation * Vector3.Scale(lossyScale, point);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			return Vector3.Scale(Inverse(lossyScale), Quaternion.Inverse(rotation) * (point - position));
@@ -215,24 +179,9 @@ namespace UnityEngine
 			return rotation * direction;
 		}
 
-		public Vector3 TransformDirection(float x, float y, float z)
-		{
-			return TransformDirection(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformDirection(Vector3 direction)
 		{
 			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			return rotation * Vector3.Scale(lossyScale, vector);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			return Vector3.Scale(Inverse(lossyScale), Quaternion.Inverse(rotation) * vector);
 		}
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
@@ -265,13 +214,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion turn = Quaternion.AngleAxis(angle, axis);
-			position = point + turn * (position - point);
-			rotation = turn * rotation;
-		}
-
 		// As Unity's obsolete overload: the angle is in radians.
 		public void RotateAround(Vector3 axis, float angle)
 		{
@@ -283,37 +225,17 @@ namespace UnityEngine
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
 
-		public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
-		}
-
 		public void LookAt(Transform target)
 		{
-			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
+			LookAt(target.position);
 		}
 
 		public void LookAt(Vector3 worldPosition)
 		{
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
 			Vector3 direction = worldPosition - position;
 			if (direction.sqrMagnitude > 0f)
 			{
-				rotation = Quaternion.LookRotation(direction, worldUp);
+				rotation = Quaternion.LookRotation(direction, Vector3.up);
 			}
 		}
 	}
