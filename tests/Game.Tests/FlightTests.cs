@@ -191,6 +191,17 @@ namespace Game.Tests
 			rig.SendMessage("SwitchCameraMode", EFlightCameraMode.FlyBy);
 			Assert.Equal(EFlightCameraMode.Chase, rig.mode);
 			Assert.True(hud.activeSelf);
+
+			// Two steps on, track target: the camera turns to the pilot's guided target.
+			GameObject mark = new GameObject("mark");
+			mark.transform.position = plane.position + plane.right * 300f + plane.forward * 300f;
+			plane.GetComponent<Fighter>().guidedTarget = mark.transform;
+			rig.SendMessage("SwitchCameraMode", EFlightCameraMode.Max);
+			rig.SendMessage("SwitchCameraMode", EFlightCameraMode.Max);
+			Assert.Equal(EFlightCameraMode.TrackTarget, rig.mode);
+			Engine.Run(2f);
+			Vector3 toMark = (mark.transform.position - rig.transform.position).normalized;
+			Assert.True(Vector3.Dot(rig.transform.forward, toMark) > 0.95f);
 			NoErrors();
 		}
 

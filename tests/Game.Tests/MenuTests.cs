@@ -367,6 +367,16 @@ namespace Game.Tests
 			airfoil.ceiling = 500f;
 			Engine.Step();
 			Assert.True(hud.Find("indicator_stall").gameObject.activeSelf);
+
+			// A missile homing on the player: its alert reaches the Telemetry overload that takes the
+			// missile, and an incoming arrow appears on the HUD.
+			int arrows = hud.childCount;
+			GameObject incoming = (GameObject)UnityEngine.Object.Instantiate(missile, enemy.transform.position, Quaternion.identity);
+			incoming.GetComponent<Bullet>().owner = enemy;
+			incoming.GetComponent<GuidedMissile>().guidedTarget = player.transform;
+			Engine.Step();
+			Assert.Equal(arrows + 1, hud.childCount);
+			Assert.Equal("arrow(Clone)", hud.GetChild(arrows).name);
 			NoExceptions();
 		}
 
