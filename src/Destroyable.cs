@@ -26,6 +26,11 @@ public class Destroyable : MonoBehaviour
 		{
 			Director.Instance.targets.Add(this);
 		}
+		// Spawned objects take their team's colours here, once the spawner has set the team.
+		if (TeamSettings.Instance != null)
+		{
+			TeamSettings.Instance.SetTeamMaterial(gameObject, team);
+		}
 	}
 
 	void OnDestroy()
@@ -74,13 +79,14 @@ public class Destroyable : MonoBehaviour
 		{
 			OnDestroyableKilled(this);
 		}
-		// Reaches Fighter, AITower, CommandCenter, AirbaseSpawner and the controllers parented
-		// under the aircraft.
-		BroadcastMessage("OnKill", SendMessageOptions.DontRequireReceiver);
+		// The Director pays for the kill first: a command centre's OnKill ends the island and saves.
 		if (Director.Instance != null)
 		{
 			Director.Instance.SendMessage("OnDestroyed", d, SendMessageOptions.DontRequireReceiver);
 		}
+		// Reaches Fighter, AITower, CommandCenter, AirbaseSpawner and the controllers parented
+		// under the aircraft.
+		BroadcastMessage("OnKill", SendMessageOptions.DontRequireReceiver);
 		// The killer's controllers sit under its aircraft, so the message is broadcast.
 		if (d.owner != null)
 		{

@@ -18,6 +18,7 @@ public class Director : MonoBehaviour
 	public bool gameOver;
 
 	public PlayerProgress playerData;
+	PlayerPermanentProgress permanentProgress;
 
 	public AudioClip menuMusic;
 	public AudioClip battleMusic;
@@ -40,11 +41,12 @@ public class Director : MonoBehaviour
 		{
 			playerData = new PlayerProgress();
 		}
-		PlayerPermanentProgress permanentProgress = PlayerPermanentProgress.Load();
-		if (permanentProgress != null)
+		permanentProgress = PlayerPermanentProgress.Load();
+		if (permanentProgress == null)
 		{
-			permanentProgress.UpdateUnlocks(playerData);
+			permanentProgress = new PlayerPermanentProgress();
 		}
+		permanentProgress.UpdateUnlocks(playerData);
 	}
 
 	void Start()
@@ -200,6 +202,17 @@ public class Director : MonoBehaviour
 	void SaveProgress()
 	{
 		playerData.Save();
+		// Special items are permanent upon purchase: they outlive the run's save.
+		foreach (string itemName in playerData.unlockedWeaponNames)
+		{
+			GameObject prefab = AircraftItem.GetItemPrefab(itemName);
+			if (prefab != null && prefab.GetComponent<AircraftItem>().slot == AircraftSlot.Special
+				&& !permanentProgress.unlockedItemNames.Contains(itemName))
+			{
+				permanentProgress.unlockedItemNames.Add(itemName);
+			}
+		}
+		permanentProgress.Save();
 		SendMessage("OnProgressSaved", SendMessageOptions.DontRequireReceiver);
 	}
 

@@ -288,9 +288,14 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.Equal(1, director.playerData.islandNum);
 
-			center.SendMessage("OnDamage", new DamageEvent { damage = 5000, team = 1 });
+			// The player's winning shot pays before the island's progress is saved.
+			director.player = AirbaseSpawner.SpawnFighter(kit.fighter, Vector3.zero, Quaternion.identity, 1, null, null);
+			center.SendMessage("OnDamage", new DamageEvent { damage = 5000, team = 1, owner = director.player.gameObject });
 			Assert.True(director.gameOver);
-			Assert.Equal(2, PlayerProgress.Load().islandNum);
+			PlayerProgress saved = PlayerProgress.Load();
+			Assert.Equal(2, saved.islandNum);
+			Assert.Equal(250, saved.cash);
+			Assert.Equal(1, saved.killList[center.name]);
 
 			// After the delay the level reloads for island 2.
 			Engine.Run(director.nextIslandDelay);
@@ -484,9 +489,12 @@ namespace Game.Tests
 			{
 				Assert.Same(holiday[team], teams.teamMaterials[team].mainTexture);
 			}
-			GameObject fighter = (GameObject)Object.Instantiate(kit.fighter);
-			teams.SetTeamMaterial(fighter, 2);
-			Assert.Same(teams.teamMaterials[2], fighter.transform.Find("graphics").renderer.sharedMaterial);
+			// A spawned hostile and the player's fighter each wear their own team's colours.
+			Fighter hostile = AirbaseSpawner.SpawnFighter(kit.fighter, Vector3.zero, Quaternion.identity, 2, null, null);
+			Fighter own = AirbaseSpawner.SpawnFighter(kit.fighter, Vector3.zero, Quaternion.identity, 1, null, null);
+			Engine.Step();
+			Assert.Same(teams.teamMaterials[2], hostile.transform.Find("graphics").renderer.sharedMaterial);
+			Assert.Same(teams.teamMaterials[1], own.transform.Find("graphics").renderer.sharedMaterial);
 			Assert.NotSame(teams.teamMaterials[1], teams.teamMaterials[2]);
 		}
 

@@ -366,22 +366,33 @@ namespace Game.Tests
 			Assert.Equal(100, progress.cash);
 			Assert.True(progress.Buy(60));
 			Assert.Equal(40, progress.cash);
-			progress.Save();
-			PlayerPermanentProgress permanent = new PlayerPermanentProgress();
-			permanent.unlockedItemNames.Add("cannon");
-			permanent.Save();
+			// A bought Special item is permanent; a bought weapon lasts the run.
+			GameObject special = new GameObject("afterburner");
+			Engine.MarkPrefab(special);
+			special.AddComponent<AircraftItem>().slot = AircraftSlot.Special;
+			Resources.Register("Weapons/afterburner", special);
+			progress.unlockedWeaponNames.Add("cannon");
+			progress.unlockedWeaponNames.Add("afterburner");
+			director.SendMessage("OnMenuMusic");
 
 			// The next scene's Director loads both and copies the unlocks into the run.
-			Object.Destroy(director.gameObject);
-			Engine.Step();
-			PlayerProgress loaded = Scenes.DirectorObject().playerData;
+			PlayerProgress loaded = Restart(director).playerData;
 			Assert.Equal(40, loaded.cash);
 			Assert.Equal(100, loaded.alltimeCash);
 			Assert.Equal(1, loaded.killList["Drone(Clone)"]);
-			Assert.Equal(new[] { "cannon" }, loaded.unlockedWeaponNames);
+			Assert.Equal(new[] { "cannon", "afterburner" }, loaded.unlockedWeaponNames);
 
+			// With the run's save deleted, only the permanent unlock is left.
 			loaded.DestroySave();
 			Assert.Null(PlayerProgress.Load());
+			Assert.Equal(new[] { "afterburner" }, Restart(Director.Instance).playerData.unlockedWeaponNames);
+		}
+
+		static Director Restart(Director director)
+		{
+			Object.Destroy(director.gameObject);
+			Engine.Step();
+			return Scenes.DirectorObject();
 		}
 
 		[Fact]
