@@ -473,10 +473,6 @@ public class FlightController : MonoBehaviour
         {
             Camera.main.transform.parent.BroadcastMessage("SwitchCameraMode", EFlightCameraMode.FlyBy);
         }
-        else if (input.RightStickButton.WasPressed)
-        {
-            Camera.main.transform.parent.BroadcastMessage("SwitchCameraMode", EFlightCameraMode.TrackTarget);
-        }
         else if (Input.GetKeyDown(KeyCode.P))
         {
             Camera.main.transform.parent.BroadcastMessage("SwitchCameraMode", EFlightCameraMode.Cockpit);

@@ -28,6 +28,7 @@ public class GUISlotAssigner : MonoBehaviour {
 	GameObject fighterPrefab;
 	
 	Chooser chooser;
+	List<GameObject> modSkins;
 	
 	// Use this for initialization
 	void Start () {
@@ -161,6 +162,11 @@ public class GUISlotAssigner : MonoBehaviour {
 
 	void PopulateChooser(Chooser chooser, AircraftSlot slotType) {
 		List<GameObject> weaponPrefabs = Director.Instance.GetAvailableWeaponPrefabs();
+		// Skins from Mod/Skins are built from the default skin once per scene.
+		if (modSkins == null) {
+			modSkins = ModLoader.LoadSkins(defaultSkin);
+		}
+		weaponPrefabs.AddRange(modSkins);
 		List<GameObject> filteredPrefabs = weaponPrefabs.Where(item => Loadout.isValidForSlot(item.GetComponent<AircraftItem>().slot, slotType)).ToList();
 
 		// emptyItem goes first, so the first choice always clears the slot.

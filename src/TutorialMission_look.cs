@@ -9,7 +9,7 @@ public class TutorialMission_look : TutorialMissionScript {
 	Vector2 oldRightStick = Vector2.zero;
 
 	void Update () {
-		Vector2 stick = ControlInput.GetRawStick(EStick.Left);
+		Vector2 stick = ControlInput.GetRawStick(EStick.Right);
 		if (stick != Vector2.zero) {
 			Vector2 stickDelta = oldRightStick - stick;
 			// The stick is weighted 20 and the mouse 0.5, so 5 stick units or 200 pixels is

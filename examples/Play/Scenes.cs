@@ -8,7 +8,7 @@ public static class Scenes
 	/// <summary>The prefabs (assets) the scenes and the game use; Assets() builds them once per world.</summary>
 	public class Kit
 	{
-		public GameObject explosion, damageTrail, bullet, rocket, heavyBullet, gun, rocketPod, cannon, emptyItem;
+		public GameObject explosion, damageTrail, bullet, rocket, heavyBullet, gun, rocketPod, cannon, emptyItem, defaultSkin;
 		public GameObject fighter, drone, aiPilot, targetReticle, detectedReticle, incomingReticle, arrow;
 		public GameObject airbase, home, commandCenter, tower, site, patrolZone, chunk, fade;
 	}
@@ -320,6 +320,11 @@ public static class Scenes
 		k.emptyItem = Prefab("empty");
 		Describe(k.emptyItem, "Empty", "---");
 		Graphics(k.emptyItem);
+		k.defaultSkin = Prefab("skin_default");
+		k.defaultSkin.AddComponent<AircraftItem>().slot = AircraftSlot.Skin;
+		Describe(k.defaultSkin, "Factory finish", "STOCK");
+		Graphics(k.defaultSkin);
+		Art(k.defaultSkin, "decals");
 		k.fighter = Fighter("Kestrel", "KST", 2, k.gun, k.rocketPod, k.explosion, k.damageTrail);
 		k.drone = Fighter("Drone", "DRN", 2, k.gun, null, k.explosion, k.damageTrail);
 		k.aiPilot = AIPilot();
@@ -541,6 +546,7 @@ public static class Scenes
 		assigner.controller = menu;
 		assigner.fighterChooser = fighterChooser;
 		assigner.emptyItem = k.emptyItem;
+		assigner.defaultSkin = k.defaultSkin;
 		GameObject slots = Child(loadout, "controls");
 		menu.root = slots.transform;
 		for (int i = 0; i < 7; i++)

@@ -303,14 +303,6 @@ namespace Game.Tests
 			Assert.True(director == null);
 		}
 
-		static void Tap(KeyCode key)
-		{
-			Input.SetKey(key, true);
-			Engine.Step();
-			Input.SetKey(key, false);
-			Engine.Step();
-		}
-
 		static void Hold(string axis, float value, float seconds)
 		{
 			Input.SetAxis(axis, value);
@@ -345,7 +337,7 @@ namespace Game.Tests
 			Assert.True(box.position.x < 0f);
 			Engine.Run(1f);
 			Assert.Equal(new Vector3(0f, 0f, 5f), box.position);
-			Tap(KeyCode.Joystick1Button0);
+			Press(KeyCode.Joystick1Button0);
 			Engine.Run(0.5f);
 			Assert.True(box.position.x > 0f);
 			Engine.Run(0.6f);
@@ -367,24 +359,24 @@ namespace Game.Tests
 			Hold("joystick 1 axis 0", 1f, 1f);
 			Hold("joystick 1 axis 0", -1f, 0.5f);
 			Next(mission, 1);
-			// Look: wiggle the stick.
+			// Look: wiggle the right stick.
 			for (int i = 0; i < 4; i++)
 			{
-				Hold("joystick 1 axis 0", i % 2 == 0 ? 1f : -1f, 0.1f);
+				Hold("joystick 1 axis 2", i % 2 == 0 ? 1f : -1f, 0.1f);
 			}
 			Next(mission, 2);
 			// Throttle: from cruise down to the minimum.
 			Hold("joystick 1 axis 4", 1f, 1f);
 			Next(mission, 3);
 			// Target: Action1.
-			Tap(KeyCode.Joystick1Button0);
+			Press(KeyCode.Joystick1Button0);
 			Next(mission, 4);
 			// Focus: the right stick button twice.
-			Tap(KeyCode.Joystick1Button9);
-			Tap(KeyCode.Joystick1Button9);
+			Press(KeyCode.Joystick1Button9);
+			Press(KeyCode.Joystick1Button9);
 			Next(mission, 5);
 			// Weapon: the rockets (d-pad right).
-			Tap(KeyCode.Joystick1Button13);
+			Press(KeyCode.Joystick1Button13);
 			Next(mission, 6);
 			// Shoot: the drone put ahead of the player goes down and its wreck away.
 			Fighter drone = System.Array.Find(Object.FindObjectsOfType<Fighter>(), f => (f.transform.position - player.transform.position - new Vector3(0f, 100f, 700f)).magnitude < 100f);
@@ -508,7 +500,7 @@ namespace Game.Tests
 			Engine.Step();
 
 			// The debug menu (F10) starts the server: its seed becomes the shared one.
-			Tap(KeyCode.F10);
+			Press(KeyCode.F10);
 			GUI.Click("SERVER");
 			Engine.Step();
 			Assert.True(Network.isServer);

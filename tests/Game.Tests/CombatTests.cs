@@ -214,14 +214,6 @@ namespace Game.Tests
 			return player;
 		}
 
-		static void Press(KeyCode key)
-		{
-			Input.SetKey(key, true);
-			Engine.Step();
-			Input.SetKey(key, false);
-			Engine.Step();
-		}
-
 		[Fact]
 		public void C5_Targeting()
 		{

@@ -25,14 +25,6 @@ namespace Game.Tests
 			Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Error: "));
 		}
 
-		static void Press(KeyCode key)
-		{
-			Input.SetKey(key, true);
-			Engine.Step();
-			Input.SetKey(key, false);
-			Engine.Step();
-		}
-
 		static float Signed(float angle)
 		{
 			return angle > 180f ? angle - 360f : angle;
@@ -58,7 +50,7 @@ namespace Game.Tests
 			fighter.SetTeam(1);
 			director.player = fighter;
 			plane.rigidbody.velocity = plane.transform.forward * speed;
-			controls.SetPuppet(plane.transform);
+			controls.SendMessage("SetPuppet", plane.transform);
 			rig.SetPuppet(plane.transform);
 			return fighter;
 		}
@@ -192,12 +184,13 @@ namespace Game.Tests
 			Assert.Equal(EFlightCameraMode.Chase, rig.mode);
 			Assert.True(hud.activeSelf);
 
-			// Two steps on, track target: the camera turns to the pilot's guided target.
-			GameObject mark = new GameObject("mark");
-			mark.transform.position = plane.position + plane.right * 300f + plane.forward * 300f;
-			plane.GetComponent<Fighter>().guidedTarget = mark.transform;
-			rig.SendMessage("SwitchCameraMode", EFlightCameraMode.Max);
-			rig.SendMessage("SwitchCameraMode", EFlightCameraMode.Max);
+			// Space picks the hostile ahead; the right stick button (R) tracks it: the camera turns to it.
+			GameObject mark = (GameObject)Object.Instantiate(Scenes.Assets().drone, plane.position + plane.right * 300f + plane.forward * 300f, Quaternion.identity);
+			mark.rigidbody.isKinematic = true;
+			Engine.Step();
+			Press(KeyCode.Space);
+			Assert.Same(mark.transform, plane.GetComponent<Fighter>().guidedTarget);
+			Press(KeyCode.R);
 			Assert.Equal(EFlightCameraMode.TrackTarget, rig.mode);
 			Engine.Run(2f);
 			Vector3 toMark = (mark.transform.position - rig.transform.position).normalized;

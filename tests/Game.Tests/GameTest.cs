@@ -37,6 +37,15 @@ namespace Game.Tests
 			Debug.lines.Clear();
 		}
 
+		// One key press: down for a frame, then up for a frame.
+		protected static void Press(KeyCode key)
+		{
+			Input.SetKey(key, true);
+			Engine.Step();
+			Input.SetKey(key, false);
+			Engine.Step();
+		}
+
 		public void Dispose()
 		{
 			Engine.Reset();

@@ -547,14 +547,6 @@ namespace Game.Tests
 		// ---- input and checks ----
 
 		// Holds the key for one frame, then releases it for one.
-		static void Press(KeyCode key)
-		{
-			Input.SetKey(key, true);
-			Engine.Step();
-			Input.SetKey(key, false);
-			Engine.Step();
-		}
-
 		// A left click at viewport (x, 0.5).
 		static void Click(float x)
 		{

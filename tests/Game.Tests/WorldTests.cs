@@ -400,20 +400,30 @@ namespace Game.Tests
 		[Fact]
 		public void W8_ModContent()
 		{
-			GameObject basePrefab = Scenes.Assets().fighter;
-			Quad("decals").transform.parent = basePrefab.transform;
-			Assert.Empty(ModLoader.LoadSkins(basePrefab));
+			// No Mod/Skins folder: no skins.
+			Assert.Empty(ModLoader.LoadSkins(Scenes.Assets().defaultSkin));
 
+			// Two skins, one with its decal, and a file that is no PNG.
 			string skins = Path.Combine(dataFolder, "..", "Mod", "Skins");
 			WritePng(Path.Combine(skins, "RED_BARON.png"), Color.red);
 			WritePng(Path.Combine(skins, "RED_BARON_DECAL.png"), Color.white);
 			WritePng(Path.Combine(skins, "BLUE.png"), Color.blue);
-			List<GameObject> loaded = ModLoader.LoadSkins(basePrefab);
-			Engine.Step();
+			File.WriteAllText(Path.Combine(skins, "BROKEN.png"), "not a png");
 
-			Assert.Equal(new[] { "skin_BLUE", "skin_RED BARON" }, loaded.Select(s => s.name).OrderBy(n => n));
-			GameObject baron = loaded.Single(s => s.name == "skin_RED BARON");
-			GameObject blue = loaded.Single(s => s.name == "skin_BLUE");
+			// The loadout editor's skin slot (the sixth) offers both, after the empty choice.
+			Director director = Scenes.Hangar();
+			Engine.Step();
+			Press(KeyCode.DownArrow);
+			for (int i = 0; i < 5; i++)
+			{
+				Press(KeyCode.RightArrow);
+			}
+			Press(KeyCode.Return);
+			List<GameObject> offered = director.menuChooser.GetComponentInChildren<GUISlotAssigner>().selectedSlotChooser.choicePrefabs;
+			Assert.Equal("empty", offered[0].name);
+			Assert.Equal(new[] { "skin_BLUE", "skin_RED BARON" }, offered.Skip(1).Select(s => s.name).OrderBy(n => n));
+			GameObject baron = offered.Single(s => s.name == "skin_RED BARON");
+			GameObject blue = offered.Single(s => s.name == "skin_BLUE");
 			Assert.Equal("RED BARON", baron.GetComponent<Description>().shortName);
 			Assert.Equal(Color.red, ((Texture2D)baron.transform.Find("graphics").renderer.material.mainTexture).GetPixel(0, 0));
 			Assert.Equal(Color.white, ((Texture2D)baron.transform.Find("decals").renderer.material.mainTexture).GetPixel(0, 0));
@@ -422,6 +432,7 @@ namespace Game.Tests
 
 			// A fighter with FighterInfoLoader wears the OBJ mesh from Mod/.
 			File.WriteAllText(Path.Combine(dataFolder, "..", "Mod", "fighter_basilisk.obj"), "v 0 0 0\nv 1 0 0\nv 1 0 1\nv 0 0 1\nf 1 2 3 4\n");
+			GameObject basePrefab = Scenes.Assets().fighter;
 			basePrefab.transform.Find("graphics/mesh").localScale = new Vector3(3f, 3f, 3f);
 			basePrefab.AddComponent<FighterInfoLoader>();
 			GameObject fighter = (GameObject)UnityEngine.Object.Instantiate(basePrefab);
