@@ -633,6 +633,7 @@ namespace UnityEngine
 				MarkDestroyed(child, inScene);
 			}
 			GameObject go = t.gameObject;
+			// Every OnDestroy runs while all the object's components are still alive, as in Unity.
 			foreach (Component c in go.components.ToArray())
 			{
 				MonoBehaviour mb = c as MonoBehaviour;
@@ -640,6 +641,9 @@ namespace UnityEngine
 				{
 					CallMethod(mb, "OnDestroy", null, false);
 				}
+			}
+			foreach (Component c in go.components)
+			{
 				c.destroyed = true;
 			}
 			go.destroyed = true;

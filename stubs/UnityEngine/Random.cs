@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's Random (Unity 4 API): a seeded xorshift128 generator, same seed, same draws.
+// Stand-in for UnityEngine's Random (Unity 4 API): a seeded xorshift128 generator, same seed, same draws; seeded
+// from the clock at start, as the engine does.
 namespace UnityEngine
 {
 	public static class Random
@@ -10,7 +11,7 @@ namespace UnityEngine
 
 		static Random()
 		{
-			seed = 12345;
+			seed = (int)System.DateTime.Now.Ticks;
 		}
 
 		// Setting reseeds; reading gives a number taken from the current state, so it changes

@@ -31,6 +31,8 @@ namespace Game.Tests
 			GameSettings.gameMode = GameMode.Default;
 			GameSettings.playerCount = 0;
 			SkyRogueContinentGenerator.syncSeed = 0;
+			// The engine seeds from the clock; every test draws the same numbers.
+			UnityEngine.Random.seed = 12345;
 			dataFolder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"), "Data");
 			Directory.CreateDirectory(dataFolder);
 			Application.dataPath = dataFolder;

@@ -345,6 +345,12 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.InRange(water.renderer.sharedMaterial.mainTextureOffset.x, 0.99f, 1.01f);
 			Assert.InRange(water.renderer.sharedMaterial.mainTextureOffset.y, 0.49f, 0.51f);
+			// Destroyed, it leaves the shared material unscrolled, without an error.
+			Material waterMaterial = water.renderer.sharedMaterial;
+			UnityEngine.Object.Destroy(water);
+			Engine.Step();
+			Assert.Equal(Vector2.zero, waterMaterial.mainTextureOffset);
+			Assert.DoesNotContain(Debug.lines, l => l.StartsWith("Error: "));
 
 			// Billboard: turned as the main camera.
 			cam.tag = "MainCamera";
