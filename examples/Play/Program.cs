@@ -31,7 +31,7 @@ static class Program
 		{
 			Input.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true), true);
 		}
-		if (scene != "title")
+		if (scene == "world" || scene == "tutorial")
 		{
 			// The player at the airbase menu presses Submit (Return) to launch the first fighter.
 			Engine.Run(0.5f);

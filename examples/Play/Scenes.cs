@@ -8,7 +8,7 @@ public static class Scenes
 	/// <summary>The prefabs (assets) the scenes and the game use; Assets() builds them once per world.</summary>
 	public class Kit
 	{
-		public GameObject explosion, damageTrail, bullet, rocket, heavyBullet, gun, rocketPod, cannon, emptyItem, defaultSkin;
+		public GameObject explosion, damageTrail, charge, bullet, rocket, heavyBullet, gun, rocketPod, cannon, emptyItem, defaultSkin;
 		public GameObject fighter, drone, aiPilot, targetReticle, detectedReticle, incomingReticle, arrow;
 		public GameObject airbase, home, commandCenter, tower, site, patrolZone, chunk, fade;
 	}
@@ -310,6 +310,10 @@ public static class Scenes
 		Kit k = new Kit();
 		k.explosion = Effect("effect_explosion", false);
 		k.damageTrail = Effect("effect_damagetrail", true);
+		// The duel's laser charge: a sound, and a glow as its first child.
+		k.charge = Effect("effect_charge", true);
+		k.charge.AddComponent<AudioSource>();
+		Child(k.charge, "glow").AddComponent<ParticleSystem>();
 		k.bullet = Bullet("bullet_gun", "GUN", 10, 3000f, k.explosion);
 		k.rocket = Bullet("bullet_rocket", "RKT", 40, 2000f, k.explosion);
 		k.heavyBullet = Bullet("bullet_cannon", "CAN", 25, 3000f, k.explosion);
@@ -400,6 +404,25 @@ public static class Scenes
 	public static FlightController FlightControls(Camera cam, Transform pausedScreen)
 	{
 		Kit k = Assets();
+		FlightController controls = Cockpit(cam);
+		GameObject go = controls.gameObject;
+		WeaponsController weapons = go.AddComponent<WeaponsController>();
+		weapons.targetReticlePrefab = k.targetReticle;
+		weapons.detectedReticlePrefab = k.detectedReticle;
+		weapons.incomingReticlePrefab = k.incomingReticle;
+		weapons.friendlyReticlePrefab = k.detectedReticle;
+		weapons.weaponWheel = controls.weaponWheel;
+		PlayerControls player = go.AddComponent<PlayerControls>();
+		player.pausedScreen = pausedScreen;
+		player.minimapRoot = controls.weaponWheel.transform.parent.Find("minimap");
+		player.wingmen = new Fighter[0];
+		return Show(go, controls);
+	}
+
+	// The HUD, the LockedMouse and "FlightControls" (switched off) with FlightController and Telemetry.
+	static FlightController Cockpit(Camera cam)
+	{
+		Kit k = Assets();
 		GameObject mouse = Hidden("LockedMouse");
 		GameObject cursor = Child(mouse, "cursor");
 		mouse.AddComponent<LockedMouse>().cursor = cursor.AddComponent<GUITexture>();
@@ -441,7 +464,7 @@ public static class Scenes
 			wheel.slots[i].bindings = new Transform[] { Label(slot, "shortName").transform };
 		}
 		wheel.selectedGUI = Child(wheelObject, "selected").transform;
-		GameObject minimap = Child(hud, "minimap");
+		Child(hud, "minimap");
 		hud.SetActive(true);
 
 		GameObject go = Hidden("FlightControls");
@@ -462,17 +485,7 @@ public static class Scenes
 		telemetry.detectedPrefab = k.detectedReticle;
 		telemetry.detectedArrowPrefab = k.arrow;
 		telemetry.incomingArrowPrefab = k.arrow;
-		WeaponsController weapons = go.AddComponent<WeaponsController>();
-		weapons.targetReticlePrefab = k.targetReticle;
-		weapons.detectedReticlePrefab = k.detectedReticle;
-		weapons.incomingReticlePrefab = k.incomingReticle;
-		weapons.friendlyReticlePrefab = k.detectedReticle;
-		weapons.weaponWheel = wheel;
-		PlayerControls player = go.AddComponent<PlayerControls>();
-		player.pausedScreen = pausedScreen;
-		player.minimapRoot = minimap.transform;
-		player.wingmen = new Fighter[0];
-		return Show(go, controls);
+		return controls;
 	}
 
 	/// <summary>
@@ -559,6 +572,8 @@ public static class Scenes
 			control.message = "ActivateSlotChooser";
 			control.argument = i.ToString();
 		}
+		// Up from the first slot goes back to the fighter chooser.
+		menu.upExit = slots.transform.Find("slot_1");
 		GameObject info = Child(loadout, "info");
 		assigner.loadoutInfo = info.AddComponent<GUITemplate>();
 		string[] keys = { "chassis", "avionics_max", "avionics_free", "payload_max", "payload_free", "chassis_stats" };
@@ -684,12 +699,13 @@ public static class Scenes
 		controller.selected = Child(menu, "selected").transform;
 		GameObject buttons = Child(menu, "buttons");
 		controller.root = buttons.transform;
-		Button(buttons, "start", 0.7f, go.transform, "doBeginGame", "Default");
-		title.invertXButton = Toggle(buttons, "invertX", 0.6f, go.transform);
+		// 0.15 apart: MenuController skips controls nearer than 0.1.
+		Button(buttons, "start", 0.8f, go.transform, "doBeginGame", "Default");
+		title.invertXButton = Toggle(buttons, "invertX", 0.65f, go.transform);
 		title.invertYButton = Toggle(buttons, "invertY", 0.5f, go.transform);
-		title.musicButton = Toggle(buttons, "music", 0.4f, go.transform);
-		title.lockButton = Toggle(buttons, "lockMouse", 0.3f, go.transform);
-		Button(buttons, "quit", 0.2f, go.transform, "OnQuit", null);
+		title.musicButton = Toggle(buttons, "music", 0.35f, go.transform);
+		title.lockButton = Toggle(buttons, "lockMouse", 0.2f, go.transform);
+		Button(buttons, "quit", 0.05f, go.transform, "OnQuit", null);
 		menu.SetActive(false);
 		title.menuRoot = menu.transform;
 		return Show(go, title);
@@ -731,14 +747,18 @@ public static class Scenes
 	}
 
 	/// <summary>
-	/// The "tutorial" level: the world without AA towers, plus a MissionDirector on the Director object running the TutorialMission_*
+	/// The "tutorial" level: the world without AA towers, airbases or air patrols, plus a MissionDirector on the Director object running the TutorialMission_*
 	/// tasks in order, each on its own child with a "dialog" box (the drones come from the drone prefab).
 	/// </summary>
 	public static MissionDirector Tutorial()
 	{
 		Director director = World();
 		// No AA towers: the first task makes the command centre friendly, and towers would shoot it down.
-		Object.FindObjectOfType<SiteRenderer>().defensePrefabs = new GameObject[0];
+		SiteRenderer sites = Object.FindObjectOfType<SiteRenderer>();
+		sites.defensePrefabs = new GameObject[0];
+		// No airbases (nor carriers) or air patrols: the lessons' drones are the only enemy aircraft.
+		sites.airbaseCount = 0;
+		sites.airPatrolCount = 0;
 		GameObject go = director.gameObject;
 		MissionDirector mission = go.AddComponent<MissionDirector>();
 		mission.missionScripts = new List<MonoBehaviour>();
@@ -766,11 +786,64 @@ public static class Scenes
 		return mission;
 	}
 
-	/// <summary>Registers the levels the code loads: the title as level 0, "world" (1) and "tutorial" (2).</summary>
+	/// <summary>The "duel" title: CowboyTitle with AudioSource, the "p1" and "p2" join marks, "instructions" and "countdown".</summary>
+	public static CowboyTitle DuelTitle()
+	{
+		GameObject go = Hidden("Title");
+		go.AddComponent<AudioSource>();
+		CowboyTitle title = go.AddComponent<CowboyTitle>();
+		title.P1Graphics = Child(go, "p1").transform;
+		title.P2Graphics = Child(go, "p2").transform;
+		title.singleplayerInstructions = Child(go, "instructions").transform;
+		title.countDownDisplay = Text(go, "countdown");
+		return Show(go, title);
+	}
+
+	/// <summary>
+	/// The "arena", the level after "duel": the Director and, for players 1 and 2, a camera rig and a fighter in the air
+	/// (tagged "Player", on team 1 or 2, CowboyFighter with "smoke" and "killcount" under "graphics") flown from that
+	/// player's own device by flight controls with CowboyControls. Player 1's fighter is the Director's player.
+	/// </summary>
+	public static Director Arena()
+	{
+		Kit k = Assets();
+		TeamColours();
+		Director director = DirectorObject();
+		for (int p = 1; p <= 2; p++)
+		{
+			FlightCamera rig = CameraRig();
+			// Head to head, 600 apart.
+			GameObject plane = (GameObject)Object.Instantiate(k.fighter, new Vector3(0f, 500f, p == 1 ? -300f : 300f), Quaternion.Euler(0f, p == 1 ? 0f : 180f, 0f));
+			plane.tag = "Player";
+			plane.GetComponent<Fighter>().SetTeam(p);
+			plane.rigidbody.velocity = plane.transform.forward * 30f;
+			GameObject graphics = plane.transform.Find("graphics").gameObject;
+			Label(graphics, "killcount");
+			Child(graphics, "smoke").AddComponent<ParticleSystem>().emissionRate = 20f;
+			plane.AddComponent<CowboyFighter>().damageTrailPrefab = k.damageTrail;
+			rig.SetPuppet(plane.transform);
+			FlightController controls = Cockpit(rig.GetComponentInChildren<Camera>());
+			controls.puppet = plane.transform;
+			controls.playerNumber = p;
+			CowboyControls cowboy = controls.gameObject.AddComponent<CowboyControls>();
+			cowboy.secondaryChargeEffectPrefab = k.charge;
+			cowboy.secondaryChargeReadyPrefab = k.explosion;
+			Show(controls.gameObject, controls);
+			if (p == 1)
+			{
+				director.player = plane.GetComponent<Fighter>();
+			}
+		}
+		return director;
+	}
+
+	/// <summary>Registers the levels the code loads, in level order: "title" (0), "world", "tutorial", "duel", "arena".</summary>
 	public static void RegisterLevels()
 	{
 		Application.RegisterLevel("title", () => Title());
 		Application.RegisterLevel("world", () => World());
 		Application.RegisterLevel("tutorial", () => Tutorial());
+		Application.RegisterLevel("duel", () => DuelTitle());
+		Application.RegisterLevel("arena", () => Arena());
 	}
 }

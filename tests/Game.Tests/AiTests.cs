@@ -386,11 +386,12 @@ namespace Game.Tests
 				Engine.Run(0.5f);
 			}
 			Next(mission, 7);
-			// Drones: every enemy aircraft down.
+			// Drones: the enemy aircraft left are the target lesson's drones; shot down, the lesson is done.
 			foreach (Destroyable target in Director.Instance.targets.ToArray())
 			{
 				if (target.team != 1 && target.GetComponent<Airfoil>() != null)
 				{
+					Assert.Equal("Drone(Clone)", target.name);
 					Kill(target, player.gameObject);
 				}
 			}

@@ -64,32 +64,6 @@ namespace Game.Tests
 			return flightCamera;
 		}
 
-		static CowboyTitle BuildCowboyTitle()
-		{
-			GameObject go = new GameObject("Title");
-			go.SetActive(false);
-			Add<AudioSource>(go);
-			CowboyTitle title = Add<CowboyTitle>(go);
-			title.P1Graphics = Child(go, "p1").transform;
-			title.P2Graphics = Child(go, "p2").transform;
-			title.singleplayerInstructions = Child(go, "instructions").transform;
-			title.countDownDisplay = Add<GUIText>(Child(go, "countdown"));
-			go.SetActive(true);
-			return title;
-		}
-
-		// The duel arena: the player's aircraft with CowboyFighter (smoke under "graphics", a kill
-		// count) and CowboyControls beside its FlightController.
-		void BuildDuel()
-		{
-			Fighter fighter = Fly(30f);
-			GameObject graphics = fighter.transform.Find("graphics").gameObject;
-			Add<TextMesh>(Child(graphics, "killcount"));
-			Add<ParticleSystem>(Child(graphics, "smoke")).emissionRate = 20f;
-			Add<CowboyFighter>(fighter.gameObject);
-			Add<CowboyControls>(controls.gameObject);
-		}
-
 		[Fact]
 		public void F1_FlyAnAircraft()
 		{
@@ -298,9 +272,7 @@ namespace Game.Tests
 		[Fact]
 		public void F6_DuelMode()
 		{
-			Application.RegisterLevel("duel_title", () => BuildCowboyTitle());
-			Application.RegisterLevel("duel", BuildDuel);
-			Application.LoadLevel("duel_title");
+			Application.LoadLevel("duel");
 			Engine.Step();
 			CowboyTitle title = Object.FindObjectOfType<CowboyTitle>();
 
@@ -313,11 +285,11 @@ namespace Game.Tests
 			Engine.Run(1f);
 			Assert.Equal("GET READY\n4", title.countDownDisplay.text);
 			Engine.Run(4.1f);
-			Assert.Equal("duel", Application.loadedLevelName);
+			Assert.Equal("arena", Application.loadedLevelName);
 			Assert.Equal(2, GameSettings.playerCount);
 
 			// Player 1 (pad 1): hold Action1 to thrust, Action3 to fire the primary.
-			Fighter fighter = director.player;
+			Fighter fighter = Director.Instance.player;
 			Airfoil airfoil = fighter.GetComponent<Airfoil>();
 			Weapon gun = fighter.transform.Find("primary").GetComponentInChildren<Weapon>();
 			Engine.Step();
@@ -329,6 +301,18 @@ namespace Game.Tests
 			Assert.True(airfoil.throttle > 1.2f);
 			Assert.True(gun.clipSize < gun.maxClipSize);
 			Assert.NotEmpty(Object.FindObjectsOfType<Bullet>());
+			// Player 2's fighter, on pad 2, took none of it.
+			Fighter other = System.Array.Find(Object.FindObjectsOfType<Fighter>(), f => f != fighter);
+			Assert.True(other.GetComponent<Airfoil>().throttle < 1.2f);
+			Assert.Equal(gun.maxClipSize, other.transform.Find("primary").GetComponentInChildren<Weapon>().clipSize);
+
+			// Action2 held for the charge time, then let go: the secondary fires.
+			Input.SetKey(KeyCode.Joystick1Button1, true);
+			Engine.Run(1.2f);
+			Input.SetKey(KeyCode.Joystick1Button1, false);
+			Engine.Step();
+			Assert.Contains("FIRING mah laser", Debug.lines);
+			Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name == "bullet_rocket(Clone)");
 
 			// Hits raise the smoke; after ten calm seconds the hit points come back, to the maximum.
 			Destroyable destroyable = fighter.GetComponent<Destroyable>();

@@ -245,6 +245,36 @@ namespace Game.Tests
 			Assert.Same(cycle.textures[1], cycle.guiTexture.texture);
 			Click(0.8f);
 			Assert.Equal(new[] { "music", "hard", "list", "", "trigger" }, recorder.got);
+
+			// The title's buttons, one by one down the keyboard and back up.
+			Engine.Reset();
+			TitleMenu title = Scenes.Title();
+			Engine.Step();
+			Press(KeyCode.Space);
+			MenuController titleMenu = title.menuRoot.GetComponent<MenuController>();
+			string[] buttons = { "start", "invertX", "invertY", "music", "lockMouse", "quit" };
+			Assert.Equal("start", titleMenu.currentControl.name);
+			for (int i = 1; i < buttons.Length; i++)
+			{
+				Press(KeyCode.DownArrow);
+				Assert.Equal(buttons[i], titleMenu.currentControl.name);
+			}
+			for (int i = buttons.Length - 2; i >= 0; i--)
+			{
+				Press(KeyCode.UpArrow);
+				Assert.Equal(buttons[i], titleMenu.currentControl.name);
+			}
+
+			// At the airbase: down into the loadout row, and up from its first slot back to the fighter chooser.
+			FighterChooser fighters = LoadHangar(null);
+			GUISlotAssigner assigner = Director.Instance.menuChooser.GetComponentInChildren<GUISlotAssigner>();
+			Press(KeyCode.DownArrow);
+			Assert.True(assigner.controller.enabled);
+			Press(KeyCode.RightArrow);
+			Press(KeyCode.LeftArrow);
+			Press(KeyCode.UpArrow);
+			Assert.False(assigner.controller.enabled);
+			Assert.True(fighters.enabled);
 			NoExceptions();
 		}
 
