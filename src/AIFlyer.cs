@@ -163,7 +163,7 @@ public class AIFlyer : MonoBehaviour
                     canFire = true;
                 }       
             }
-            else if (dist <= fighter.currentWeaponInfo.range && Vector3.Angle (transform.forward, opponentDir) <= fighter.currentWeaponInfo.targetCone * 3) {
+            else if (dist <= fighter.currentWeaponInfo.range && Vector3.Angle (fighter.transform.forward, opponentDir) <= fighter.currentWeaponInfo.targetCone * 3) {
                 canFire = true;
             }
 			
@@ -264,9 +264,10 @@ public class AIFlyer : MonoBehaviour
         }
         // fly to the set point
         else if (destination != Vector3.zero) {
-            if (behaviour == AIBehaviour.Follow) {
-                // Follow needs combatTarget set to the leader, as OnAICommandFollow does. The
-                // offset puts the plane 10 units lower and 10 units behind on each of x and z.
+            if (behaviour == AIBehaviour.Follow && combatTarget != null) {
+                // Follow needs combatTarget set to the leader, as OnAICommandFollow does; without
+                // one the plane keeps the last destination. The offset puts the plane 10 units
+                // lower and 10 units behind on each of x and z.
                 destination = combatTarget.position - Vector3.one * 10;
             }
             BankTo(destination);
@@ -464,8 +465,8 @@ public class AIFlyer : MonoBehaviour
             aspect = GuidanceAspect.Air;
         }
 
-        // Distance is measured from this object, not from the puppet.
-        float dist = Vector3.Distance(this.transform.position, target.transform.position);
+        // Distance is measured from the puppet.
+        float dist = Vector3.Distance(fighter.transform.position, target.transform.position);
 
         foreach (WeaponDescription weap in fighter.weaponInfos) {
             if (weap == null) {

@@ -9,10 +9,9 @@ public class AIStateMachine: MonoBehaviour {
     public Airfoil airfoil;
     public Fighter fighter;
     /// <summary>
-    /// The map is static, so every state machine shares the same state instances. Per-plane data
-    /// should live on the machine, not on the state.
+    /// Each state machine has its own state instances, so a state steers only its own plane.
     /// </summary>
-    private static Dictionary<AIBehaviour, AIState> behaviourMap;
+    private Dictionary<AIBehaviour, AIState> behaviourMap;
 
     void Awake() {
         ai = GetComponent<AIFlyer>();
@@ -20,7 +19,7 @@ public class AIStateMachine: MonoBehaviour {
         fighter = GetComponent<Fighter>();
     }
     
-    static AIStateMachine() {
+    AIStateMachine() {
         behaviourMap = new Dictionary<AIBehaviour, AIState>()
             {
                 {AIBehaviour.None, new AIState()}
@@ -30,7 +29,7 @@ public class AIStateMachine: MonoBehaviour {
 
     /// <summary>
     /// An AIBehaviour missing from the map throws KeyNotFoundException here. Exit runs before
-    /// enter, and stateMachine is reassigned on each entry because instances are shared.
+    /// enter.
     /// </summary>
     void SetState(AIBehaviour newState) {
         AIBehaviour oldState = currentState;

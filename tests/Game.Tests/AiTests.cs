@@ -50,6 +50,13 @@ namespace Game.Tests
 			AIFlyer low = Pilot(kit, new Vector3(3000f, 40f, 0f), 2);
 			low.puppet.rotation = Quaternion.Euler(30f, 0f, 0f);
 			low.puppet.rigidbody.velocity = low.puppet.forward * 30f;
+			// A third, with a target of its own, whose controller sits 2000 units off its plane and turned round.
+			Plane(kit, new Vector3(-3000f, 500f, 400f), Vector3.forward, 1);
+			AIFlyer off = Pilot(kit, new Vector3(-3000f, 500f, 0f), 2);
+			off.useAllWeapons = true;
+			off.transform.localPosition = new Vector3(0f, 0f, -2000f);
+			off.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
+			ShotLog offLog = off.puppet.gameObject.AddComponent<ShotLog>();
 
 			// Dogfight: the target search picks the enemy; after levelling off it turns in and fires the gun.
 			float closest = 180f;
@@ -66,6 +73,16 @@ namespace Game.Tests
 			Assert.All(log.shots, shot => Assert.StartsWith("bullet_gun", shot.name));
 			// The low one pulled up and climbed back over its minimum altitude.
 			Assert.True(lowAltitude > low.minAltitude, lowAltitude.ToString());
+			// The third aims with its plane's nose and picks the last weapon in range of its plane.
+			Assert.NotEmpty(offLog.shots);
+			Assert.Equal("RKT", off.puppet.GetComponent<Fighter>().currentWeaponInfo.shortName);
+
+			// Two pilots' state machines in air combat: each state drives its own machine.
+			AIStateMachine first = pilot.gameObject.AddComponent<AIStateMachine>();
+			AIStateMachine second = low.gameObject.AddComponent<AIStateMachine>();
+			first.SendMessage("SetState", AIBehaviour.AirCombat);
+			second.SendMessage("SetState", AIBehaviour.AirCombat);
+			Assert.Same(first, first.currentStateComponent.stateMachine);
 
 			// Follow the leader, as PlayerControls commands a wingman.
 			plane.gameObject.BroadcastMessage("OnAICommandFollow", leader.transform);
