@@ -69,6 +69,10 @@ public class AIGround : MonoBehaviour {
     }
 
     void OnDrawGizmos() {
+        // No path was found.
+        if (path == null) {
+            return;
+        }
         foreach (Vector2 nextDestination in path) {
             float h = continentGen.grid[(int)nextDestination.x, (int)nextDestination.y];
             Vector3 point = new Vector3(nextDestination.x, h, nextDestination.y);

@@ -56,9 +56,8 @@ public class AITower : MonoBehaviour
 
             Vector3 diff = targetPosition - transform.position;
             if (dist <= currentWeaponDescription.range) {
-                // The fixed timestep is used inside Update, so the turn speed does not follow the
-                // frame rate.
-                float slerpFactor = rotateSpeed * Time.fixedDeltaTime;
+                // Scaled by the frame time, so the turn speed does not follow the frame rate.
+                float slerpFactor = rotateSpeed * Time.deltaTime;
                 Quaternion desiredRot = Quaternion.LookRotation(diff, up);
                 transform.rotation = Quaternion.Slerp(transform.rotation, desiredRot, slerpFactor);
 

@@ -70,10 +70,11 @@ public class AirbaseSpawner : MonoBehaviour
             // Once patrol is full, the same spawn tick is used to scramble.
             if(launched.Count < patrolCount)
             {
-                Launch(patrolPrefab);
-
-                var log_msg = string.Format("{0} launching ({1}/{2}, of {3} total) fighters to patrol", transform.parent.name, launched.Count, patrolCount, maxCount);
-                Debug.Log(log_msg);
+                if(Launch(patrolPrefab))
+                {
+                    var log_msg = string.Format("{0} launching ({1}/{2}, of {3} total) fighters to patrol", transform.parent.name, launched.Count, patrolCount, maxCount);
+                    Debug.Log(log_msg);
+                }
             }
             else
             {
@@ -83,7 +84,11 @@ public class AirbaseSpawner : MonoBehaviour
             lastSpawnTime = Time.time;
         }
 
-        // Resupply
+        // Resupply; the interval counts from when the stock was last full
+        if(count >= maxCount)
+        {
+            lastResupplyTime = Time.time;
+        }
         if(resupplyRate > 0f && Time.time - lastResupplyTime >= resupplyRate && count < maxCount)
         {
             count++;
@@ -103,10 +108,8 @@ public class AirbaseSpawner : MonoBehaviour
         {
             var diff = target.position - transform.parent.position;
 
-            if(diff.magnitude < scrambleRange)
+            if(diff.magnitude < scrambleRange && Launch(fighterPrefab))
             {
-                Launch(fighterPrefab);
-
                 var log_msg = string.Format("{0} scrambling ({1}/{2}) fighters to intercept: {3}", transform.parent.name, launched.Count, maxCount, target.name);
                 Debug.Log(log_msg);
 
@@ -216,7 +219,7 @@ public class AirbaseSpawner : MonoBehaviour
         }
     }
 
-    void Launch(GameObject prefab)
+    bool Launch(GameObject prefab)
     {
         // Destroyed fighters compare equal to null, so this drops them and frees launch slots.
         launched.RemoveAll(IsNull);
@@ -224,7 +227,7 @@ public class AirbaseSpawner : MonoBehaviour
         // Both the live-fighter cap and the stock must allow a launch.
         if(launched.Count >= maxCount || count <= 0)
         {
-            return;
+            return false;
         }
 
         count -= 1;
@@ -234,6 +237,8 @@ public class AirbaseSpawner : MonoBehaviour
         spawner.launching = true;
 
         launched.Add(spawner.GetComponent<Destroyable>());
+
+        return true;
     }
 
     void UpdateLights(Transform lightRoot)

@@ -159,6 +159,13 @@ namespace Game.Tests
 			Assert.NotEmpty(towerShots.shots);
 			Assert.Empty(quietShots.shots);
 			Assert.Equal(Quaternion.identity, quiet.transform.rotation);
+
+			// Turned away in slow motion (frames half the physics step): half a game second turns it back
+			// as far as at full speed, from about 135 to 82 degrees off.
+			Time.timeScale = 0.5f;
+			tower.transform.rotation = Quaternion.LookRotation(-Vector3.forward);
+			Engine.Run(1f);
+			Assert.InRange(Vector3.Angle(tower.transform.forward, near.transform.position - tower.transform.position), 70f, 95f);
 		}
 
 		static List<AIFlyer> Pilots()
@@ -203,6 +210,13 @@ namespace Game.Tests
 			Plane(kit, new Vector3(0f, 300f, -500f), Vector3.right, 1);
 			Engine.Run(5f);
 			Assert.Equal(5, Pilots().Count);
+			// The stock spent and two lost: the next tick launches nothing and logs no launch.
+			List<AIFlyer> left = Pilots();
+			Object.Destroy(left[0].puppet.gameObject);
+			Object.Destroy(left[1].puppet.gameObject);
+			Engine.Run(5f);
+			Assert.Equal(3, Pilots().Count);
+			Assert.DoesNotContain(Debug.lines, line => line.Contains("launching (3/4"));
 
 			// A fighter built with a loadout and team.
 			Loadout loadout = new Loadout();
