@@ -18,12 +18,15 @@ public class TutorialMission_look : TutorialMissionScript {
 			oldRightStick = stick;
 		}
 
-		// Mouse look counts only while Action4 is not held.
+		// Mouse look counts only while Action4 is not held; otherwise the mouse is only tracked,
+		// so a drag counts from where it starts.
 		if (Input.GetMouseButton(1) && !InControl.InputManager.ActiveDevice.Action4.IsPressed) {
 			Vector2 mousePos = Input.mousePosition;
 			Vector2 mouseDelta = oldMousePos - mousePos;
 			delta += mouseDelta.magnitude * 0.5f;
 			oldMousePos = mousePos;
+		} else {
+			oldMousePos = Input.mousePosition;
 		}
 
 		if (delta > 100f) {

@@ -390,7 +390,14 @@ namespace Game.Tests
 			Hold("joystick 1 axis 0", 1f, 1f);
 			Hold("joystick 1 axis 0", -1f, 0.5f);
 			Next(mission, 1);
-			// Look: wiggle the right stick.
+			// Look: a first right-click, with the mouse still, looks nowhere.
+			Input.SetMousePosition(new Vector3(400f, 300f, 0f));
+			Engine.Step();
+			Input.SetMouseButton(1, true);
+			Engine.Run(0.1f);
+			Input.SetMouseButton(1, false);
+			Assert.False(mission.missionScripts[1] == null);
+			// Wiggle the right stick.
 			for (int i = 0; i < 4; i++)
 			{
 				Hold("joystick 1 axis 2", i % 2 == 0 ? 1f : -1f, 0.1f);
