@@ -111,7 +111,8 @@ public class CowboyControls : MonoBehaviour {
 			secondaryChargeEffect.audio.Play();
 			secondaryChargeReady = false;
 		}
-		if (controller.input.Action2.IsPressed) {
+		// After a fizzle the effect is gone: nothing charges or fires until the next press.
+		if (controller.input.Action2.IsPressed && secondaryChargeEffect != null) {
 			float total2 = secondaryChargeTime + secondaryFireWindow;
 
 			// Charge can build up to chargeTime + fireWindow, which is 1 + 0.5 = 1.5 seconds by
@@ -156,7 +157,7 @@ public class CowboyControls : MonoBehaviour {
 				secondaryChargeReady = false;
 			}
 
-		} else if (controller.input.Action2.WasReleased) {
+		} else if (controller.input.Action2.WasReleased && secondaryChargeEffect != null) {
 			// Only a release while ready fires. An early release fizzles and resets the charge.
 			if (secondaryChargeReady) {
 				Debug.Log("FIRING mah laser");

@@ -276,6 +276,10 @@ public class FlightCamera : MonoBehaviour {
 			// if we are given this parameter
 			// then we cycle to the next state
 			mode ++;
+			// Orbit has no camera behaviour here, so cycling steps over it.
+			if(mode == EFlightCameraMode.Orbit) {
+				mode ++;
+			}
 			if(mode >= EFlightCameraMode.Max) {
 				// if we ran out, cycle around
 				mode = EFlightCameraMode.Chase;

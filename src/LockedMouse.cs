@@ -38,9 +38,8 @@ public class LockedMouse : MonoBehaviour {
 	void UpdatePosition() {
 		Vector2 delta = new Vector2(Input.GetAxis(xAxisName), Input.GetAxis(yAxisName));
 		lastPosition = currentPosition;
-		// Scales by frame time, so the cursor moves at sensitivity screen-widths per second for a
-		// unit axis value.
-		currentPosition += delta * sensitivity * Time.deltaTime;
+		// Mouse axes are this frame's motion already, so they are not scaled by frame time.
+		currentPosition += delta * sensitivity;
 		// Clamped so the cursor never leaves the screen.
 		currentPosition.x = Mathf.Clamp(currentPosition.x, 0f, 1f);
 		currentPosition.y = Mathf.Clamp(currentPosition.y, 0f, 1f);

@@ -27,10 +27,12 @@ public class Splitscreen : MonoBehaviour {
 	}
 	
 	public void RemoveSplitscreen() {
-		// Disabling this component does not reset P1's rect, so P1 keeps its half of the screen.
+		// P1's cameras and GUI take the whole screen again.
 		this.enabled = false;
 		P2CameraHolder.gameObject.SetActive(false);
 		P2GUI.gameObject.SetActive(false);
+		P1Rect = new Rect(0,0,1,1);
+		SetupSplitscreen();
 	}
 	
 	private void SetupSplitscreen() {

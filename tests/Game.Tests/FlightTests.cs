@@ -169,6 +169,11 @@ namespace Game.Tests
 			Engine.Run(2f);
 			Vector3 toMark = (mark.transform.position - rig.transform.position).normalized;
 			Assert.True(Vector3.Dot(rig.transform.forward, toMark) > 0.95f);
+			// Max from track-target steps to the cockpit.
+			rig.SendMessage("SwitchCameraMode", EFlightCameraMode.Max);
+			Engine.Step();
+			Assert.Equal(EFlightCameraMode.Cockpit, rig.mode);
+			Assert.True(Vector3.Distance(plane.position + plane.forward * 2f, rig.transform.position) < 0.01f);
 			NoErrors();
 		}
 
@@ -313,6 +318,12 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.Contains("FIRING mah laser", Debug.lines);
 			Assert.Contains(Object.FindObjectsOfType<Bullet>(), b => b.name == "bullet_rocket(Clone)");
+			// Held past the fire window: one fizzle, then nothing charges or fires until the next press.
+			Input.SetKey(KeyCode.Joystick1Button1, true);
+			Engine.Run(2.5f);
+			Input.SetKey(KeyCode.Joystick1Button1, false);
+			Engine.Step();
+			Assert.Single(Debug.lines, l => l.StartsWith("FIZZLE"));
 
 			// Hits raise the smoke; after ten calm seconds the hit points come back, to the maximum.
 			Destroyable destroyable = fighter.GetComponent<Destroyable>();
@@ -413,9 +424,10 @@ namespace Game.Tests
 			splitscreen.P2GUI = Add<Camera>(new GameObject("p2gui"));
 			split.SetActive(true);
 			LockedMouse locked = Object.FindObjectOfType<LockedMouse>();
+			Engine.Run(1f);
 			Input.SetAxis("mouse x", 0.25f);
 			Input.SetAxis("mouse y", -1f);
-			Engine.Run(1f);
+			Engine.Step();
 			Input.SetAxis("mouse x", 0f);
 			Input.SetAxis("mouse y", 0f);
 
@@ -431,10 +443,15 @@ namespace Game.Tests
 			}
 			Assert.Equal(top, splitscreen.P1GUI.rect);
 			Assert.Equal(bottom, splitscreen.P2GUI.rect);
+			// Back to one player: player 1 has the whole screen.
+			splitscreen.RemoveSplitscreen();
+			Assert.Equal(new Rect(0f, 0f, 1f, 1f), splitscreen.P1CameraHolder.GetComponentInChildren<Camera>().rect);
+			Assert.Equal(new Rect(0f, 0f, 1f, 1f), splitscreen.P1GUI.rect);
 
-			// Locked mouse: from the centre, a quarter screen right per second; down, clamped at the edge.
+			// Locked mouse: from the centre, one frame's motion of a quarter screen right; down, clamped
+			// at the edge.
 			Assert.True(Screen.lockCursor);
-			Assert.InRange(LockedMouse.Position.x, 0.74f, 0.76f);
+			Assert.Equal(0.75f, LockedMouse.Position.x);
 			Assert.Equal(0f, LockedMouse.Position.y);
 			Assert.Equal(new Vector3(LockedMouse.Position.x, 0f, 0f), locked.cursor.transform.position);
 
