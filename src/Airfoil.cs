@@ -113,7 +113,7 @@ public class Airfoil : MonoBehaviour
                 else
                 {
                     afterburnerTrail.gameObject.SetActive(false);
-                    airbrake.gameObject.SetActive(false);
+                    airbrake.gameObject.SetActive(_throttle < 1);
                 }
             }
         }

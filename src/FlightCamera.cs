@@ -78,12 +78,12 @@ public class FlightCamera : MonoBehaviour {
 	}
 	
 	void ToggleBombCamera() {
-		// this is a low-priority thing.
+		// this is a low-priority thing. Update builds offset from originalOffset each frame.
 		if(fighter.currentWeaponInfo.isBomb) {
-			offset = bombingOffset * pilot.collider.bounds.size.z;
+			originalOffset = bombingOffset * pilot.collider.bounds.size.z;
 			transform.GetChild(0).localRotation = Quaternion.Euler(bombingTilt, 0f, 0f);
 		} else {
-			offset = baseOffset * pilot.collider.bounds.size.z;
+			originalOffset = baseOffset * pilot.collider.bounds.size.z;
 			transform.GetChild(0).localRotation = Quaternion.identity;
 		}
 	}

@@ -53,8 +53,9 @@ public class FlightController : MonoBehaviour
     public bool canTarget = true;
 
     /// <summary>
-    /// Reading this property has a side effect: it resets both mouse flags from the device name, so
-    /// any read overrides a mouse/joystick choice made elsewhere.
+    /// Reading this property has a side effect: it sets disableMouseControls from the device name;
+    /// a gamepad turns mouse steering off, and a switch back to the keyboard turns it on. Otherwise
+    /// the choice TryOverrideMouseControls made stands.
     /// </summary>
     public InputDevice input
     {
@@ -64,8 +65,8 @@ public class FlightController : MonoBehaviour
 
             if (inputDevice.Name == "Keyboard")
             {
+                mouseControls |= disableMouseControls;
                 disableMouseControls = false;
-                mouseControls = true;
             }
             else
             {
@@ -110,18 +111,21 @@ public class FlightController : MonoBehaviour
     
 
     /// <summary>
-    /// Only detected reticles are destroyed here; incoming and target reticles are left in the
-    /// scene.
+    /// Destroys the detected, incoming and target reticles this controller spawned.
     /// </summary>
     void OnDestroy()
     {
-        foreach (KeyValuePair<GameObject, Transform> reticle in detectedReticles)
+        foreach (KeyValuePair<GameObject, Transform> reticle in detectedReticles.Concat(incomingReticles))
         {
             if (reticle.Value != null)
             {
                 Destroy(reticle.Value.gameObject); // destroy reticles
             }
 
+        }
+        if (targetReticle != null)
+        {
+            Destroy(targetReticle.gameObject);
         }
         // Applies the weapon wheel's current selection before teardown; it returns early if
         // fighter or weaponWheel is null.
