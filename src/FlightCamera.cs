@@ -78,12 +78,12 @@ public class FlightCamera : MonoBehaviour {
 	}
 	
 	void ToggleBombCamera() {
-		// this is a low-priority thing.
+		// this is a low-priority thing. Update builds offset from originalOffset each frame.
 		if(fighter.currentWeaponInfo.isBomb) {
-			offset = bombingOffset * pilot.collider.bounds.size.z;
+			originalOffset = bombingOffset * pilot.collider.bounds.size.z;
 			transform.GetChild(0).localRotation = Quaternion.Euler(bombingTilt, 0f, 0f);
 		} else {
-			offset = baseOffset * pilot.collider.bounds.size.z;
+			originalOffset = baseOffset * pilot.collider.bounds.size.z;
 			transform.GetChild(0).localRotation = Quaternion.identity;
 		}
 	}
@@ -276,6 +276,10 @@ public class FlightCamera : MonoBehaviour {
 			// if we are given this parameter
 			// then we cycle to the next state
 			mode ++;
+			// Orbit has no camera behaviour here, so cycling steps over it.
+			if(mode == EFlightCameraMode.Orbit) {
+				mode ++;
+			}
 			if(mode >= EFlightCameraMode.Max) {
 				// if we ran out, cycle around
 				mode = EFlightCameraMode.Chase;
