@@ -75,7 +75,9 @@ public class Bullet : MonoBehaviour {
 					float forceScale = 250.0f * (1.0f / ignitionDelay);
 					rigidbody.AddForce(-transform.up * forceScale);
 					rigidbody.AddForce(transform.right * forceScale * (Random.value - .5f));
-					trailRoot.gameObject.SetActive(false);
+					if (trailRoot != null) {
+						trailRoot.gameObject.SetActive(false);
+					}
 					Invoke("Ignition", ignitionDelay);
 				}
 			}
@@ -154,7 +156,11 @@ public class Bullet : MonoBehaviour {
 		if (collision.collider.isTrigger)
 			return;
 
-		collision.gameObject.SendMessage("OnDamage", damageEvent, SendMessageOptions.DontRequireReceiver);
+		hasHit = true;
+
+		if (!hasAoEBoom) {
+			collision.gameObject.SendMessage("OnDamage", damageEvent, SendMessageOptions.DontRequireReceiver);
+		}
 		gameObject.SendMessage("OnKill");
 	}
 

@@ -64,6 +64,8 @@ public class MIRVSpawner : MonoBehaviour {
 			}
 		}
 		GameObject boom = Instantiate(effectPrefab, transform.position, transform.rotation) as GameObject;
+		// Destroy waits for the end of the frame; switched off, no later fixed step splits again.
+		enabled = false;
 		Destroy(gameObject);
 	}
 }

@@ -205,16 +205,16 @@ public class Weapon : MonoBehaviour
 		float t;
 				
 		// + solution
-        t = (-c  + Mathf.Sqrt(underRadical))/2*a;
+        t = (-c  + Mathf.Sqrt(underRadical))/(2*a);
 	
 		// want positive time, use - solution then
         if (t < 0.0f) {
-            t = (-c  - Mathf.Sqrt(underRadical))/2*a;
+            t = (-c  - Mathf.Sqrt(underRadical))/(2*a);
         }
 		
-        // Scaled by twice the fixed timestep; the result is a horizontal distance along the
-        // aircraft's forward axis, flattened to ground height zero.
-        float distance = Velocity*2.0f*t*Time.fixedDeltaTime;
+        // Speed times fall time; the result is a horizontal distance along the aircraft's forward
+        // axis, flattened to ground height zero.
+        float distance = Velocity*t;
         Vector3 bombLandingPos = aircraft.position + aircraft.forward*distance;
         bombLandingPos.y = 0;
         return bombLandingPos;         

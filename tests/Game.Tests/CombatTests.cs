@@ -62,6 +62,18 @@ namespace Game.Tests
 			}
 			Assert.Equal(0, gun.ammo);
 			Assert.Equal(3, All<Bullet>().Count);
+
+			// A rocket that lights after a delay has no trail to hide meanwhile; it still lights.
+			kit.rocket.GetComponent<Bullet>().ignitionDelay = 0.5f;
+			Bullet rocket = player.transform.Find("secondary").GetComponentInChildren<Weapon>().Fire();
+			float launchSpeed = rocket.rigidbody.velocity.z;
+			Engine.Run(1f);
+			Assert.True(rocket.rigidbody.velocity.z > launchSpeed + 30f);
+
+			// A bomb dropped at 100 from 490.5 up falls for 10 seconds.
+			Transform bomber = new GameObject("bomber").transform;
+			bomber.position = new Vector3(0, 490.5f, 0);
+			Assert.InRange(Weapon.BombPrediction(bomber, new Vector3(0, 0, 100)).z, 999f, 1001f);
 		}
 
 		[Fact]
@@ -78,11 +90,20 @@ namespace Game.Tests
 			Engine.Run(0.5f);
 			Assert.Equal(90, hp.currentHitPoints);
 
-			// The kill shot bursts into an area round (aoe, not penetrating), which deals the damage.
-			GameObject blast = Scenes.Bullet("blast", "BLS", 10, 0f, kit.explosion);
+			// A solid round that bursts only on a hit: its burst, an area round (aoe, not
+			// penetrating), alone deals the damage.
+			GameObject blast = Scenes.Bullet("blast", "BLS", 10, 0f, Scenes.Effect("burst", false));
 			blast.GetComponent<Bullet>().aoe = true;
 			blast.GetComponent<SphereCollider>().radius = 3f;
 			kit.bullet.GetComponent<Bullet>().boomPrefab = blast;
+			kit.bullet.GetComponent<Bullet>().onlyBoomOnHit = true;
+			kit.bullet.GetComponent<SphereCollider>().isTrigger = false;
+			player.transform.Find("primary").BroadcastMessage("Fire");
+			Engine.Run(0.3f);
+			Assert.Equal(80, hp.currentHitPoints);
+			Assert.Contains(All<ParticleAutodestruct>(), p => p.name.StartsWith("burst"));
+
+			// So does the kill shot.
 			hp.currentHitPoints = 10;
 			enemy.boomPrefab = Scenes.Effect("boom", false);
 			player.transform.Find("primary").BroadcastMessage("Fire");
