@@ -396,11 +396,10 @@ public class Fighter : MonoBehaviour {
 		float dist = float.PositiveInfinity;
 		Transform f = null;
 		var candidates = Director.Instance.targets;
-		// Rebuilds the shared targets field only when the candidate count differs; otherwise the
-		// cached list is returned unchanged.
-		if(candidates != null && targets != null && candidates.Count != targets.Count) {
-			targets.Clear();
-			targetIndex = 0;
+		// A new list on every call: the targets field and its index stay GetBestTarget's own, and
+		// dead or out-of-range candidates drop out at once.
+		var detected = new List<Destroyable>();
+		if(candidates != null) {
 			foreach(var target in candidates) {
 				// check for valid targets
 				if(target.currentHitPoints > 0
@@ -422,13 +421,13 @@ public class Fighter : MonoBehaviour {
 							f = target.transform;
 						}
 				
-						targets.Add(target);
+						detected.Add(target);
 					}
 				}
 			}
 		}
 
-		return targets;
+		return detected;
 	}
 
 	public void SetTeam(int newTeam) {

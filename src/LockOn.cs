@@ -53,7 +53,13 @@ public class LockOn : MonoBehaviour {
 		    lockonVector == Vector3.zero ||
 		    !GuidedMissile.CanGuide(weaponInfo, target, transform, transform)) {
 			// A zero lock vector also resets, so the first tick after any zeroing re-seeds it from
-			// forward.
+			// forward. A lock in progress ends with the same messages as a lost cone or range.
+			if (isLockingOn) {
+				if (target != null) {
+					target.gameObject.BroadcastMessage("OnLockOnAlertEnded", fighter, SendMessageOptions.DontRequireReceiver);
+				}
+				gameObject.BroadcastMessage("OnLockOnTargetEnded", target, SendMessageOptions.DontRequireReceiver);
+			}
 			Reset();
 			return;
 		}

@@ -69,13 +69,16 @@ public class WeaponsController : MonoBehaviour
 
     void OnDestroy()
     {
-        foreach(KeyValuePair<GameObject, Transform> pair in detectedReticles)
+        foreach(KeyValuePair<GameObject, Transform> pair in detectedReticles.Concat(incomingReticles))
         {
             if (pair.Value != null)
                 Destroy(pair.Value.gameObject);
         }
+        if (targetReticle != null)
+            Destroy(targetReticle.gameObject);
 
         OnSwitchWeaponEnd();
+        SetPuppet(null);
     }
 
     // Update is called once per frame
@@ -254,7 +257,7 @@ public class WeaponsController : MonoBehaviour
 
     void OnSwitchWeapon()
     {
-        if (fighter == null)
+        if (fighter == null || weaponWheel == null)
             return;
 
         weaponWheel.gameObject.SetActive(true);
@@ -340,6 +343,9 @@ public class WeaponsController : MonoBehaviour
 
     public void SetPuppet(Transform newPuppet)
     {
+        // The old puppet's damage stops shaking the camera through this controller.
+        if (puppet != null)
+            puppet.GetComponent<Destroyable>().OnDamagedEvent -= new Destroyable.OnDamaged(this.OnPuppetDamaged);
         puppet = newPuppet;
 
         // With no puppet the controller disables itself, so Update stops until a new puppet is
@@ -360,7 +366,7 @@ public class WeaponsController : MonoBehaviour
             lockon = fighter.GetComponent<LockOn>();
 
             Destroyable d = puppet.GetComponent<Destroyable>();
-            // This subscribes each time a puppet is set; nothing shown here unsubscribes it.
+            // Subscribed while this is the puppet; a new puppet or OnDestroy unsubscribes it.
             d.OnDamagedEvent += new Destroyable.OnDamaged(this.OnPuppetDamaged);
 
             weaponGroups = new Transform[4];

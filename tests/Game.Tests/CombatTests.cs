@@ -130,6 +130,7 @@ namespace Game.Tests
 
 			void OnLockOnAlert(Fighter attacker) { heard.Add("OnLockOnAlert"); }
 			void OnLockOnTarget(Transform target) { heard.Add("OnLockOnTarget"); }
+			void OnLockOnTargetEnded(Transform target) { heard.Add("OnLockOnTargetEnded"); }
 			void OnMissileAlert(GuidedMissile missile) { heard.Add("OnMissileAlert"); }
 			void OnMissileAlertEnded(GuidedMissile missile) { heard.Add("OnMissileAlertEnded"); }
 			void OnTargetted(Fighter targeter) { heard.Add("OnTargetted"); }
@@ -200,6 +201,11 @@ namespace Game.Tests
 			Assert.Empty(All<MIRVSpawner>());
 			Assert.Equal(4, All<Bullet>().FindAll(b => b.name == "bullet_gun(Clone)").Count);
 			Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Error"));
+
+			// The target dies while locked on: the lock ends with its message.
+			Object.Destroy(enemy.gameObject);
+			Engine.Run(0.1f);
+			Assert.Equal("OnLockOnTargetEnded", atPlayer.heard[atPlayer.heard.Count - 1]);
 		}
 
 		[Fact]
@@ -264,6 +270,12 @@ namespace Game.Tests
 			Assert.Equal(((int)Vector3.Distance(player.transform.position, enemies[2].transform.position)).ToString(), reticle.Find("label_target").guiText.text);
 			Assert.Same(enemies[2].GetComponent<Destroyable>(), reticle.GetComponentInChildren<HealthBar>().destroyable);
 			Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Error"));
+
+			// A wingman's best target is the closest enemy; asked again, it steps on to the next.
+			Fighter wingman = Plane(kit.drone, 1, new Vector3(-250, 500, 0));
+			Engine.Step();
+			Assert.Same(enemies[2].transform, wingman.GetBestTarget(false));
+			Assert.Same(enemies[1].transform, wingman.GetBestTarget(false));
 		}
 
 		[Fact]
@@ -272,6 +284,7 @@ namespace Game.Tests
 			WeaponSpawner loadout = kit.fighter.GetComponent<WeaponSpawner>();
 			loadout.weaponGroups[1].weaponPrefab = MissileLauncher();
 			loadout.weaponGroups[2].weaponPrefab = kit.rocketPod;
+			loadout.weaponGroups[3].weaponPrefab = kit.cannon;
 			FlightController controls;
 			Fighter player = Player(out controls);
 			LockOn lockOn = player.GetComponent<LockOn>();
@@ -301,6 +314,16 @@ namespace Game.Tests
 			Assert.Same(player.weaponInfos[1], player.currentWeaponInfo);
 			Assert.True(lockOn.enabled);
 			Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Error"));
+
+			// On the keyboard the mouse picks: far left and a little up is slot 4 (left).
+			Input.SetJoystickNames();
+			GameSettings.options.lockMouse = false;
+			Input.SetMousePosition(new Vector3(0f, 0.8f * Screen.height, 0f));
+			Input.SetKey(KeyCode.Tab, true);
+			Engine.Run(0.3f);
+			Input.SetKey(KeyCode.Tab, false);
+			Engine.Step();
+			Assert.Same(player.weaponInfos[3], player.currentWeaponInfo);
 		}
 
 		static List<string> Mounted(Fighter fighter, string group)
