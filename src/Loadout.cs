@@ -29,7 +29,7 @@ public class Loadout {
 	/// Builds from a choices array that needs at least five entries: four weapons, then the aero
 	/// mod at index 4.
 	/// </summary>
-	public Loadout(GameObject[] choices) {
+	public Loadout(GameObject[] choices) : this() {
 		weaponPrefabs[0] = choices[0];
 		weaponPrefabs[1] = choices[1];
 		weaponPrefabs[2] = choices[2];

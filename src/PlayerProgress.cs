@@ -21,6 +21,12 @@ public class PlayerProgress {
 	public List<GameObject> unlockedWeapons;
 	public List<string> unlockedWeaponNames;
 
+	// Prefabs go into the save by name and come back as items, like unlockedWeaponNames.
+	static PlayerProgress() {
+		JsonMapper.RegisterExporter<GameObject>((prefab, writer) => writer.Write(prefab.name));
+		JsonMapper.RegisterImporter<string, GameObject>(AircraftItem.GetItemPrefab);
+	}
+
 	public PlayerProgress() {
 		this.cash = 0;
 		this.alltimeCash = 0;

@@ -381,6 +381,12 @@ namespace Game.Tests
 			Assert.True(loaded.isValid(2, 2));
 			Assert.False(loaded.isValid(1, 2));
 			Assert.False(loaded.isValid(2, 1));
+
+			// One built from a choices array has its seven slots to save.
+			Loadout chosen = new Loadout(new GameObject[5]);
+			chosen.aeroPrefab = kit.fighter;
+			chosen.Save("Chosen");
+			Assert.Equal(7, Loadout.Load("Chosen").slotPrefabs.Count);
 		}
 
 		[Fact]
@@ -409,6 +415,7 @@ namespace Game.Tests
 			Resources.Register("Weapons/afterburner", special);
 			progress.unlockedWeaponNames.Add("cannon");
 			progress.unlockedWeaponNames.Add("afterburner");
+			progress.unlockedWeapons.Add(special);
 			director.SendMessage("OnMenuMusic");
 
 			// The next scene's Director loads both and copies the unlocks into the run.
@@ -417,6 +424,7 @@ namespace Game.Tests
 			Assert.Equal(100, loaded.alltimeCash);
 			Assert.Equal(1, loaded.killList["Drone(Clone)"]);
 			Assert.Equal(new[] { "cannon", "afterburner" }, loaded.unlockedWeaponNames);
+			Assert.Equal(new[] { special }, loaded.unlockedWeapons);
 
 			// With the run's save deleted, only the permanent unlock is left.
 			loaded.DestroySave();
