@@ -62,6 +62,18 @@ namespace Game.Tests
 			}
 			Assert.Equal(0, gun.ammo);
 			Assert.Equal(3, All<Bullet>().Count);
+
+			// A rocket that lights after a delay has no trail to hide meanwhile; it still lights.
+			kit.rocket.GetComponent<Bullet>().ignitionDelay = 0.5f;
+			Bullet rocket = player.transform.Find("secondary").GetComponentInChildren<Weapon>().Fire();
+			float launchSpeed = rocket.rigidbody.velocity.z;
+			Engine.Run(1f);
+			Assert.True(rocket.rigidbody.velocity.z > launchSpeed + 30f);
+
+			// A bomb dropped at 100 from 490.5 up falls for 10 seconds.
+			Transform bomber = new GameObject("bomber").transform;
+			bomber.position = new Vector3(0, 490.5f, 0);
+			Assert.InRange(Weapon.BombPrediction(bomber, new Vector3(0, 0, 100)).z, 999f, 1001f);
 		}
 
 		[Fact]
@@ -78,11 +90,20 @@ namespace Game.Tests
 			Engine.Run(0.5f);
 			Assert.Equal(90, hp.currentHitPoints);
 
-			// The kill shot bursts into an area round (aoe, not penetrating), which deals the damage.
-			GameObject blast = Scenes.Bullet("blast", "BLS", 10, 0f, kit.explosion);
+			// A solid round that bursts only on a hit: its burst, an area round (aoe, not
+			// penetrating), alone deals the damage.
+			GameObject blast = Scenes.Bullet("blast", "BLS", 10, 0f, Scenes.Effect("burst", false));
 			blast.GetComponent<Bullet>().aoe = true;
 			blast.GetComponent<SphereCollider>().radius = 3f;
 			kit.bullet.GetComponent<Bullet>().boomPrefab = blast;
+			kit.bullet.GetComponent<Bullet>().onlyBoomOnHit = true;
+			kit.bullet.GetComponent<SphereCollider>().isTrigger = false;
+			player.transform.Find("primary").BroadcastMessage("Fire");
+			Engine.Run(0.3f);
+			Assert.Equal(80, hp.currentHitPoints);
+			Assert.Contains(All<ParticleAutodestruct>(), p => p.name.StartsWith("burst"));
+
+			// So does the kill shot.
 			hp.currentHitPoints = 10;
 			enemy.boomPrefab = Scenes.Effect("boom", false);
 			player.transform.Find("primary").BroadcastMessage("Fire");
@@ -109,6 +130,7 @@ namespace Game.Tests
 
 			void OnLockOnAlert(Fighter attacker) { heard.Add("OnLockOnAlert"); }
 			void OnLockOnTarget(Transform target) { heard.Add("OnLockOnTarget"); }
+			void OnLockOnTargetEnded(Transform target) { heard.Add("OnLockOnTargetEnded"); }
 			void OnMissileAlert(GuidedMissile missile) { heard.Add("OnMissileAlert"); }
 			void OnMissileAlertEnded(GuidedMissile missile) { heard.Add("OnMissileAlertEnded"); }
 			void OnTargetted(Fighter targeter) { heard.Add("OnTargetted"); }
@@ -179,6 +201,11 @@ namespace Game.Tests
 			Assert.Empty(All<MIRVSpawner>());
 			Assert.Equal(4, All<Bullet>().FindAll(b => b.name == "bullet_gun(Clone)").Count);
 			Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Error"));
+
+			// The target dies while locked on: the lock ends with its message.
+			Object.Destroy(enemy.gameObject);
+			Engine.Run(0.1f);
+			Assert.Equal("OnLockOnTargetEnded", atPlayer.heard[atPlayer.heard.Count - 1]);
 		}
 
 		[Fact]
@@ -243,6 +270,12 @@ namespace Game.Tests
 			Assert.Equal(((int)Vector3.Distance(player.transform.position, enemies[2].transform.position)).ToString(), reticle.Find("label_target").guiText.text);
 			Assert.Same(enemies[2].GetComponent<Destroyable>(), reticle.GetComponentInChildren<HealthBar>().destroyable);
 			Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Error"));
+
+			// A wingman's best target is the closest enemy; asked again, it steps on to the next.
+			Fighter wingman = Plane(kit.drone, 1, new Vector3(-250, 500, 0));
+			Engine.Step();
+			Assert.Same(enemies[2].transform, wingman.GetBestTarget(false));
+			Assert.Same(enemies[1].transform, wingman.GetBestTarget(false));
 		}
 
 		[Fact]
@@ -251,6 +284,7 @@ namespace Game.Tests
 			WeaponSpawner loadout = kit.fighter.GetComponent<WeaponSpawner>();
 			loadout.weaponGroups[1].weaponPrefab = MissileLauncher();
 			loadout.weaponGroups[2].weaponPrefab = kit.rocketPod;
+			loadout.weaponGroups[3].weaponPrefab = kit.cannon;
 			FlightController controls;
 			Fighter player = Player(out controls);
 			LockOn lockOn = player.GetComponent<LockOn>();
@@ -280,6 +314,16 @@ namespace Game.Tests
 			Assert.Same(player.weaponInfos[1], player.currentWeaponInfo);
 			Assert.True(lockOn.enabled);
 			Assert.DoesNotContain(Debug.lines, line => line.StartsWith("Error"));
+
+			// On the keyboard the mouse picks: far left and a little up is slot 4 (left).
+			Input.SetJoystickNames();
+			GameSettings.options.lockMouse = false;
+			Input.SetMousePosition(new Vector3(0f, 0.8f * Screen.height, 0f));
+			Input.SetKey(KeyCode.Tab, true);
+			Engine.Run(0.3f);
+			Input.SetKey(KeyCode.Tab, false);
+			Engine.Step();
+			Assert.Same(player.weaponInfos[3], player.currentWeaponInfo);
 		}
 
 		static List<string> Mounted(Fighter fighter, string group)
@@ -337,6 +381,12 @@ namespace Game.Tests
 			Assert.True(loaded.isValid(2, 2));
 			Assert.False(loaded.isValid(1, 2));
 			Assert.False(loaded.isValid(2, 1));
+
+			// One built from a choices array has its seven slots to save.
+			Loadout chosen = new Loadout(new GameObject[5]);
+			chosen.aeroPrefab = kit.fighter;
+			chosen.Save("Chosen");
+			Assert.Equal(7, Loadout.Load("Chosen").slotPrefabs.Count);
 		}
 
 		[Fact]
@@ -365,6 +415,7 @@ namespace Game.Tests
 			Resources.Register("Weapons/afterburner", special);
 			progress.unlockedWeaponNames.Add("cannon");
 			progress.unlockedWeaponNames.Add("afterburner");
+			progress.unlockedWeapons.Add(special);
 			director.SendMessage("OnMenuMusic");
 
 			// The next scene's Director loads both and copies the unlocks into the run.
@@ -373,6 +424,7 @@ namespace Game.Tests
 			Assert.Equal(100, loaded.alltimeCash);
 			Assert.Equal(1, loaded.killList["Drone(Clone)"]);
 			Assert.Equal(new[] { "cannon", "afterburner" }, loaded.unlockedWeaponNames);
+			Assert.Equal(new[] { special }, loaded.unlockedWeapons);
 
 			// With the run's save deleted, only the permanent unlock is left.
 			loaded.DestroySave();
