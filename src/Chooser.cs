@@ -97,7 +97,7 @@ public class Chooser : MonoBehaviour
 
 		}
 
-		else if (menuList != null) 
+		else if (menuList != null && menuList.audio != null) 
 
 		{
 
@@ -364,7 +364,7 @@ public class Chooser : MonoBehaviour
 
 			// Calculate how far to the side the pivot must move to center the object.
 
-			Vector3 _moveTo = (pivotOrigin - Vector3.right * index * spacing);
+			Vector3 _moveTo = (pivotOrigin - Vector3.right * index * spacing) * transform.localScale.x;
 
 
 
@@ -372,7 +372,7 @@ public class Chooser : MonoBehaviour
 			// For example, index 3 with spacing 2 gives 6 units left, then scaled by localScale.x.
 			Hashtable args = new Hashtable();
 
-			args.Add("position", _moveTo * transform.localScale.x);
+			args.Add("position", _moveTo);
 
 			args.Add("islocal", true);
 

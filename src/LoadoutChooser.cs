@@ -63,8 +63,7 @@ public class LoadoutChooser : MonoBehaviour
 			float candidateMagnitude = candidateVector.sqrMagnitude;
 			if (candidateMagnitude < shortestDistance) {
 				// A diagonal push accepts a candidate that matches on either axis, not both.
-				if ((menuStick.x != 0 && Mathf.Sign(candidateVector.x) == Mathf.Sign(menuStick.x)) ||
-				    (menuStick.y != 0 && Mathf.Sign(candidateVector.y) == Mathf.Sign(menuStick.y))) {
+				if (candidateVector.x * menuStick.x > 0 || candidateVector.y * menuStick.y > 0) {
 					shortestDistance = candidateMagnitude;
 					nextControl = candidateControl;
 				}

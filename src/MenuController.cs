@@ -78,8 +78,7 @@ public class MenuController : MonoBehaviour
 			Vector3 candidateVector = candidateControl.position - currentControl.position;
 			float candidateMagnitude = candidateVector.sqrMagnitude;
 			if (candidateMagnitude > deadZone && candidateMagnitude < shortestDistance) {
-				if ((menuStick.x != 0 && Mathf.Sign(candidateVector.x) == Mathf.Sign(menuStick.x)) ||
-				    (menuStick.y != 0 && Mathf.Sign(candidateVector.y) == Mathf.Sign(menuStick.y))) {
+				if (candidateVector.x * menuStick.x > 0 || candidateVector.y * menuStick.y > 0) {
 					shortestDistance = candidateMagnitude;
 					nextControl = candidateControl;
 				}

@@ -206,6 +206,13 @@ namespace Game.Tests
 			Engine.Run(0.3f);
 			Assert.Equal("quit", main.currentControl.name);
 			Near(new Vector3(0f, -1f, 5f), main.selected.position);
+
+			// Right finds no control straight above, in the menu and in a loadout chooser alike.
+			Press(KeyCode.RightArrow);
+			Assert.Equal("quit", main.currentControl.name);
+			LoadoutChooser loadoutChooser = recorder.gameObject.AddComponent<LoadoutChooser>();
+			loadoutChooser.enabled = false;
+			Assert.Null(loadoutChooser.FindNextControl(new Vector2(1f, 0f), main.currentControl, main.root));
 			Press(KeyCode.Space);
 			Assert.Equal(new[] { "quit" }, recorder.got);
 
@@ -275,6 +282,19 @@ namespace Game.Tests
 			Press(KeyCode.UpArrow);
 			Assert.False(assigner.controller.enabled);
 			Assert.True(fighters.enabled);
+
+			// A chooser twice as wide, whose menu list has no audio source, plays the menu's other
+			// source, and each slide starts where the last one ended.
+			Engine.Reset();
+			Director hangar = Scenes.Hangar();
+			UnityEngine.Object.DestroyImmediate(hangar.menuChooser.audio);
+			hangar.menuChooser.Find("fighters").localScale = new Vector3(2f, 1f, 1f);
+			hangar.startingAeros.Add(Scenes.Assets().drone);
+			Engine.Step();
+			Press(KeyCode.RightArrow);
+			Engine.Run(1.1f);
+			Press(KeyCode.RightArrow);
+			Assert.True(hangar.menuChooser.Find("fighters/pivot").localPosition.x < -2f);
 			NoExceptions();
 		}
 
