@@ -62,6 +62,11 @@ public class GUISlotAssigner : MonoBehaviour {
 		GameObject fighter = fighterChooser.currentSelectedPrefab;
 		LoadoutChassis stats = fighter.GetComponent<LoadoutChassis>();
 		Description desc = fighter.GetComponent<Description>();
+		// A fighter without LoadoutChassis has no payload or avionics limits, so no chassis info shows.
+		loadoutInfo.gameObject.SetActive(stats != null);
+		if (stats == null) {
+			return;
+		}
 
 		Dictionary<string, string> updateData = new Dictionary<string, string>()
 		{

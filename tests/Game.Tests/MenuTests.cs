@@ -146,7 +146,8 @@ namespace Game.Tests
 			// The cannon is unlocked and weighs the whole payload (4).
 			Scenes.Kit kit = Scenes.Assets();
 			kit.cannon.GetComponent<AircraftItem>().payload = 4;
-			LoadHangar(null);
+			UnityEngine.Object.DestroyImmediate(kit.drone.GetComponent<LoadoutChassis>());
+			LoadHangar(kit.drone);
 			Director.Instance.playerData.unlockedWeaponNames.Add("cannon");
 			GUISlotAssigner assigner = Director.Instance.menuChooser.GetComponentInChildren<GUISlotAssigner>();
 			Press(KeyCode.DownArrow);
@@ -178,6 +179,15 @@ namespace Game.Tests
 			Assert.Same(kit.cannon, saved.slotPrefabs[0]);
 			Assert.Null(saved.slotPrefabs[1]);
 			Assert.Equal("CAN", assigner.transform.Find("controls/slot_1/shortName").GetComponent<TextMesh>().text);
+
+			// The drone has no LoadoutChassis: no chassis info shows, and a change is taken and closes the chooser.
+			Press(KeyCode.UpArrow);
+			Press(KeyCode.RightArrow);
+			Assert.False(assigner.loadoutInfo.gameObject.activeSelf);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.Return);
+			Press(KeyCode.Return);
+			Assert.False(assigner.selectedSlotChooser.gameObject.activeSelf);
 			NoExceptions();
 		}
 
