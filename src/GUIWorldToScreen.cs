@@ -93,13 +93,13 @@ public class GUIWorldToScreen : MonoBehaviour
 
 			if (clampToEdge) {
 
-				// With clampToEdge the result always ends up inside 0..1. A positive dot forces x
-				// or y (whichever is larger) to 1.
+				// With clampToEdge the result always ends up inside 0..1. A negative dot (behind the
+				// camera) forces x or y (whichever is larger) to 1.
 				float dot = Vector3.Dot(cam.transform.forward, delta);
 
 
 
-				if (dot > 0) {
+				if (dot < 0) {
 
 					if (vector.x > vector.y) {
 
@@ -138,7 +138,7 @@ public class GUIWorldToScreen : MonoBehaviour
 
 			
 
-			if (transform.childCount > 0) {
+			if (childOffsets != null) {
 
 				// update no-0 clldren if they exist
 

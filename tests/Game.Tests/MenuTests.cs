@@ -362,6 +362,14 @@ namespace Game.Tests
 			Assert.Same(bars[1], bar.guiTexture.texture);
 			Assert.Equal(9999.9f, reticle.transform.position.x);
 
+			// Clamped to the edge, a target behind the camera is shown at an edge, one in front where it is.
+			reticle.GetComponent<GUIWorldToScreen>().clampToEdge = true;
+			Engine.Step();
+			Assert.Equal(1f, Mathf.Max(reticle.transform.position.x, reticle.transform.position.y));
+			enemy.transform.position = new Vector3(5f, 2f, 20f);
+			Engine.Step();
+			Near(cam.WorldToViewportPoint(enemy.transform.position), reticle.transform.position);
+
 			// Pixel-perfect text scales to the screen; the CRT quad covers it, one texel a pixel.
 			GameObject text = Make("Text", null, Vector3.zero);
 			text.AddComponent<PixelPerfectText>().targetPixels = 36;
