@@ -252,8 +252,8 @@ public class Telemetry : MonoBehaviour
 			horizon.rotation = Quaternion.Euler(0, 0, -cameraEuler.z);
 			// The horizon moves by the camera pitch divided by half the field of view. With a 60
 			// degree view, a pitch of 15 gives an offset of 0.5. Euler angles range from 0 to 360,
-			// so a small upward pitch shows up as a value near 360.
-			horizon.localPosition = new Vector3(0, cameraEuler.x / (Camera.main.fieldOfView/2), 1);
+			// so a small upward pitch, near 360, is taken as the small negative angle it is.
+			horizon.localPosition = new Vector3(0, Mathf.DeltaAngle(0, cameraEuler.x) / (Camera.main.fieldOfView/2), 1);
 		}
 		throttle.localPosition = new Vector3(throttle.localPosition.x, airfoil.throttle - 1, 1);
 		ceiling.localPosition = new Vector3(ceiling.localPosition.x, airfoil.transform.position.y / airfoil.ceiling - 0.5f, 1);
@@ -431,13 +431,13 @@ public class Telemetry : MonoBehaviour
 				incomingArrows.Add(incoming, SpawnArrow(incomingArrowPrefab, template.transform));
 			}
 		}
-		// Destroyed arrows are never removed from the dictionary, so missiles that have ended keep
-		// entries whose arrow is already gone.
-		foreach (var trackings in incomingArrows)
+		// Entries are copied into a list, so a missile that has ended can lose its entry with its arrow.
+		foreach (var trackings in incomingArrows.ToList())
 		{
 			if (trackings.Key == null || !fighter.incomingMissiles.Contains(trackings.Key.gameObject))
 			{
 				Destroy(trackings.Value);
+				incomingArrows.Remove(trackings.Key);
 			}
 			else
 			{
@@ -514,6 +514,10 @@ public class Telemetry : MonoBehaviour
 
 	void OnMissileAlertEnded(GuidedMissile incoming)
 	{
+		if (incomingArrows.ContainsKey(incoming))
+		{
+			Destroy(incomingArrows[incoming]);
+		}
 		incomingArrows.Remove(incoming);
 	}
 

@@ -439,12 +439,22 @@ namespace Game.Tests
 			// A missile homing on the player: its alert reaches the Telemetry overload that takes the
 			// missile, and an incoming arrow appears on the HUD.
 			int arrows = hud.childCount;
-			GameObject incoming = (GameObject)UnityEngine.Object.Instantiate(missile, enemy.transform.position, Quaternion.identity);
+			GameObject incoming = (GameObject)UnityEngine.Object.Instantiate(missile, player.transform.position + player.transform.forward * 300f, Quaternion.identity);
 			incoming.GetComponent<Bullet>().owner = enemy;
 			incoming.GetComponent<GuidedMissile>().guidedTarget = player.transform;
 			Engine.Step();
 			Assert.Equal(arrows + 1, hud.childCount);
 			Assert.Equal("arrow(Clone)", hud.GetChild(arrows).name);
+
+			// Once the missile has ended, its arrow is gone.
+			incoming.SendMessage("OnKill");
+			Engine.Step();
+			Assert.Equal(arrows, hud.childCount);
+
+			// With the camera pitched a little up, the horizon sits a little below the middle.
+			Camera.main.transform.rotation = Quaternion.Euler(-5f, 0f, 0f);
+			Engine.Step();
+			Assert.InRange(hud.Find("indicator_horizon").localPosition.y, -0.5f, 0f);
 			NoExceptions();
 		}
 
