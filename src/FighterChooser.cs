@@ -28,6 +28,9 @@ public class FighterChooser : Chooser {
 		
 		submitted = true;
 		currentIndex = PlayerPrefs.GetInt("lastFighterChoice", 0);
+		// Lifted at once as Submit lifts it, so that doLaunch lowers the widget back to rest.
+		var fighter = pivot.Find(currentIndex.ToString());
+		fighter.Translate(fighter.up * 1.5f, Space.World);
 		doLaunch();
 	}
 	

@@ -148,7 +148,11 @@ public class TitleMenu : MonoBehaviour
 
 		if (musicButton.isToggled)
 		{
-			audio.Play();
+			// Play on a source that already plays would start the track over.
+			if (!audio.isPlaying)
+			{
+				audio.Play();
+			}
 		}
 		else
 		{

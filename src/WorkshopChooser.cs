@@ -105,7 +105,7 @@ public class WorkshopChooser : Chooser
                 // second push on later refreshes.
                 if(labelTransform.localPosition.z < 4.0f)
                 {
-                    labelTransform.position = new Vector3(labelTransform.position.x, labelTransform.position.y, labelTransform.position.z + 5.0f);
+                    labelTransform.localPosition = new Vector3(labelTransform.localPosition.x, labelTransform.localPosition.y, labelTransform.localPosition.z + 5.0f);
                 }
             }
         }
