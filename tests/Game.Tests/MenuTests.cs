@@ -146,7 +146,8 @@ namespace Game.Tests
 			// The cannon is unlocked and weighs the whole payload (4).
 			Scenes.Kit kit = Scenes.Assets();
 			kit.cannon.GetComponent<AircraftItem>().payload = 4;
-			LoadHangar(null);
+			UnityEngine.Object.DestroyImmediate(kit.drone.GetComponent<LoadoutChassis>());
+			LoadHangar(kit.drone);
 			Director.Instance.playerData.unlockedWeaponNames.Add("cannon");
 			GUISlotAssigner assigner = Director.Instance.menuChooser.GetComponentInChildren<GUISlotAssigner>();
 			Press(KeyCode.DownArrow);
@@ -178,6 +179,15 @@ namespace Game.Tests
 			Assert.Same(kit.cannon, saved.slotPrefabs[0]);
 			Assert.Null(saved.slotPrefabs[1]);
 			Assert.Equal("CAN", assigner.transform.Find("controls/slot_1/shortName").GetComponent<TextMesh>().text);
+
+			// The drone has no LoadoutChassis: no chassis info shows, and a change is taken and closes the chooser.
+			Press(KeyCode.UpArrow);
+			Press(KeyCode.RightArrow);
+			Assert.False(assigner.loadoutInfo.gameObject.activeSelf);
+			Press(KeyCode.DownArrow);
+			Press(KeyCode.Return);
+			Press(KeyCode.Return);
+			Assert.False(assigner.selectedSlotChooser.gameObject.activeSelf);
 			NoExceptions();
 		}
 
@@ -206,6 +216,13 @@ namespace Game.Tests
 			Engine.Run(0.3f);
 			Assert.Equal("quit", main.currentControl.name);
 			Near(new Vector3(0f, -1f, 5f), main.selected.position);
+
+			// Right finds no control straight above, in the menu and in a loadout chooser alike.
+			Press(KeyCode.RightArrow);
+			Assert.Equal("quit", main.currentControl.name);
+			LoadoutChooser loadoutChooser = recorder.gameObject.AddComponent<LoadoutChooser>();
+			loadoutChooser.enabled = false;
+			Assert.Null(loadoutChooser.FindNextControl(new Vector2(1f, 0f), main.currentControl, main.root));
 			Press(KeyCode.Space);
 			Assert.Equal(new[] { "quit" }, recorder.got);
 
@@ -275,6 +292,19 @@ namespace Game.Tests
 			Press(KeyCode.UpArrow);
 			Assert.False(assigner.controller.enabled);
 			Assert.True(fighters.enabled);
+
+			// A chooser twice as wide, whose menu list has no audio source, plays the menu's other
+			// source, and each slide starts where the last one ended.
+			Engine.Reset();
+			Director hangar = Scenes.Hangar();
+			UnityEngine.Object.DestroyImmediate(hangar.menuChooser.audio);
+			hangar.menuChooser.Find("fighters").localScale = new Vector3(2f, 1f, 1f);
+			hangar.startingAeros.Add(Scenes.Assets().drone);
+			Engine.Step();
+			Press(KeyCode.RightArrow);
+			Engine.Run(1.1f);
+			Press(KeyCode.RightArrow);
+			Assert.True(hangar.menuChooser.Find("fighters/pivot").localPosition.x < -2f);
 			NoExceptions();
 		}
 
@@ -331,6 +361,14 @@ namespace Game.Tests
 			Engine.Step();
 			Assert.Same(bars[1], bar.guiTexture.texture);
 			Assert.Equal(9999.9f, reticle.transform.position.x);
+
+			// Clamped to the edge, a target behind the camera is shown at an edge, one in front where it is.
+			reticle.GetComponent<GUIWorldToScreen>().clampToEdge = true;
+			Engine.Step();
+			Assert.Equal(1f, Mathf.Max(reticle.transform.position.x, reticle.transform.position.y));
+			enemy.transform.position = new Vector3(5f, 2f, 20f);
+			Engine.Step();
+			Near(cam.WorldToViewportPoint(enemy.transform.position), reticle.transform.position);
 
 			// Pixel-perfect text scales to the screen; the CRT quad covers it, one texel a pixel.
 			GameObject text = Make("Text", null, Vector3.zero);
@@ -401,12 +439,22 @@ namespace Game.Tests
 			// A missile homing on the player: its alert reaches the Telemetry overload that takes the
 			// missile, and an incoming arrow appears on the HUD.
 			int arrows = hud.childCount;
-			GameObject incoming = (GameObject)UnityEngine.Object.Instantiate(missile, enemy.transform.position, Quaternion.identity);
+			GameObject incoming = (GameObject)UnityEngine.Object.Instantiate(missile, player.transform.position + player.transform.forward * 300f, Quaternion.identity);
 			incoming.GetComponent<Bullet>().owner = enemy;
 			incoming.GetComponent<GuidedMissile>().guidedTarget = player.transform;
 			Engine.Step();
 			Assert.Equal(arrows + 1, hud.childCount);
 			Assert.Equal("arrow(Clone)", hud.GetChild(arrows).name);
+
+			// Once the missile has ended, its arrow is gone.
+			incoming.SendMessage("OnKill");
+			Engine.Step();
+			Assert.Equal(arrows, hud.childCount);
+
+			// With the camera pitched a little up, the horizon sits a little below the middle.
+			Camera.main.transform.rotation = Quaternion.Euler(-5f, 0f, 0f);
+			Engine.Step();
+			Assert.InRange(hud.Find("indicator_horizon").localPosition.y, -0.5f, 0f);
 			NoExceptions();
 		}
 
