@@ -97,7 +97,7 @@ public class Overworld : MonoBehaviour {
 		}
 		// Whole-unit flooring means a redraw is only started when the focus crosses into another
 		// unit cell.
-		Vector3 localPos = scenery.TransformPoint(scenePosition);
+		Vector3 localPos = scenery.InverseTransformPoint(scenePosition);
         localPos.x = Mathf.Floor(localPos.x);
         localPos.y = 0;
         localPos.z = Mathf.Floor(localPos.z);

@@ -70,12 +70,12 @@ namespace Game.Tests
 			return new Vector2((index % 4) * 0.25f, 1f - (index / 4) / 4f);
 		}
 
-		static int LandCells(float[,] grid, int from, int size)
+		static int LandCells(float[,] grid, int fromX, int fromY, int size)
 		{
 			int count = 0;
-			for (int y = from; y < from + size; y++)
+			for (int y = fromY; y < fromY + size; y++)
 			{
-				for (int x = from; x < from + size; x++)
+				for (int x = fromX; x < fromX + size; x++)
 				{
 					count += grid[x, y] > 0.05f ? 1 : 0;
 				}
@@ -205,7 +205,7 @@ namespace Game.Tests
 			Func<List<Transform>> chunks = () => world.scenery.Cast<Transform>().Where(t => t.name.StartsWith("(")).ToList();
 
 			// The focus at cell (16, 16) draws the 32x32 cells around it, land cells only.
-			Assert.Equal(LandCells(grid, 0, 32), chunks().Count);
+			Assert.Equal(LandCells(grid, 0, 0, 32), chunks().Count);
 			foreach (Transform chunk in chunks())
 			{
 				int[] cell = chunk.name.Trim('(', ')').Split(',').Select(int.Parse).ToArray();
@@ -219,9 +219,14 @@ namespace Game.Tests
 
 			world.focus.position = new Vector3(4800f, 0f, 4800f);
 			Engine.Run(1f);
-			Assert.Equal(LandCells(grid, 0, 32) + LandCells(grid, 32, 32), chunks().Count);
+			Assert.Equal(LandCells(grid, 0, 0, 32) + LandCells(grid, 32, 32, 32), chunks().Count);
+			// Moved scenery: the focus is read in its space, here at cell (48, 16).
+			world.scenery.position = new Vector3(-1600f, 0f, 0f);
+			world.focus.position = new Vector3(3200f, 0f, 1600f);
+			Engine.Run(1f);
+			Assert.Equal(LandCells(grid, 0, 0, 32) + LandCells(grid, 32, 32, 32) + LandCells(grid, 32, 0, 32), chunks().Count);
 
-			Assert.Equal(LandCells(grid, 0, 64), minimap.transform.childCount);
+			Assert.Equal(LandCells(grid, 0, 0, 64), minimap.transform.childCount);
 			foreach (Transform tile in minimap.transform)
 			{
 				int[] cell = tile.name.Trim('(', ')').Split(',').Select(int.Parse).ToArray();
