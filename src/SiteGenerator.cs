@@ -57,8 +57,8 @@ public class SiteGenerator : MonoBehaviour
 		return ChooseRegularSpots(spots, count, spacing, Vector3.zero);
 	}
 	/// <summary>
-	/// A Vector3.zero avoidPos means there is nothing to avoid. The distance to avoidPos is only
-	/// checked once at least one spot has been chosen.
+	/// A Vector3.zero avoidPos means there is nothing to avoid. Every pick, the first included, is
+	/// checked against avoidPos.
 	/// </summary>
 	public List<Vector3> ChooseRegularSpots(List<Vector3> spots, int count, float spacing, Vector3 avoidPos)
 	{
@@ -69,16 +69,16 @@ public class SiteGenerator : MonoBehaviour
 		{
 			// An empty spots list throws here. Spots may repeat, because picks are not removed.
 			Vector3 spot = spots[Random.Range(0, spots.Count)];
-			bool tooClose = false;
+			float avoidDist = float.PositiveInfinity;
+			if(avoidPos != Vector3.zero)
+			{
+				avoidDist = (spot - avoidPos).magnitude;
+			}
+			bool tooClose = avoidDist < spacing;
 			foreach(Vector3 s in chosenSpots)
 			{
 				float dist = (spot - s).magnitude;
-				float avoidDist = float.PositiveInfinity;
-				if(avoidPos != Vector3.zero)
-				{
-					avoidDist = (spot - avoidPos).magnitude;
-				}
-				if(dist < spacing || avoidDist < spacing)
+				if(dist < spacing)
 				{
 					tooClose = true;
 					break;

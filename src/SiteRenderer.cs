@@ -213,7 +213,7 @@ public class SiteRenderer : MonoBehaviour
 		{
 			// The chosen cell is removed, so one call never reuses a site. numSites must not
 			// exceed the list size.
-			int chosen = Random.Range(0, spots.Count - 1);
+			int chosen = Random.Range(0, spots.Count);
 			Vector3 site = spots[chosen];
 			GameObject prefab = prefabs[Random.Range(0, prefabs.Length)];
 			SpawnAtGrid(site, prefab, true);

@@ -180,6 +180,12 @@ namespace Game.Tests
 			Assert.Equal(2, heights("airbase").Length);
 			Assert.NotEmpty(heights("tower"));
 			Assert.Equal(new[] { 550f, 1100f, 1100f, 1100f }, placed.Where(t => t.name == "patrolzone(Clone)").Select(t => t.position.y).OrderBy(y => y));
+			// A single pick keeps its distance from the start too.
+			Vector3 start = new Vector3(1f, 0.5f, 1f), far = new Vector3(40f, 0.5f, 40f);
+			for (int i = 0; i < 10; i++)
+			{
+				Assert.Equal(new[] { far }, world.GetComponent<SiteGenerator>().ChooseRegularSpots(new List<Vector3> { start, far }, 1, 32f, start));
+			}
 
 			// Saved and loaded, the continent places the same sites again.
 			List<string> before = Layout();
