@@ -86,8 +86,7 @@ public class SkyRogueContinentGenerator : MonoBehaviour
 
 			// start game on May 1st, 700 AD
 			DateTime start = new DateTime(700, 5, 1, 10, 0, 0);
-			// The cast to uint keeps only the low 32 bits of the 64-bit tick count.
-			data.time = (uint)start.Ticks;
+			data.time = start.Ticks;
 
 			// Read before any random draw, so this is the seed that was set or already in place
 			// when generation began.

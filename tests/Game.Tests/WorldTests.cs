@@ -100,6 +100,7 @@ namespace Game.Tests
 			AssertGrid(gen.temperatureGrid);
 			AssertGrid(gen.moistureGrid);
 			Assert.Equal(1234, gen.data.seed);
+			Assert.Equal(new DateTime(700, 5, 1, 10, 0, 0).Ticks, gen.data.time);
 			HashSet<string> biomes = new HashSet<string>();
 			for (int y = 0; y < 64; y++)
 			{

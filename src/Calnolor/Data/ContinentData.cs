@@ -7,7 +7,7 @@ namespace Calnolor.Data
 	{
 		public int seed = 0;
 
-		public uint time = 0;
+		public long time = 0;
 
 		/// <summary>
 		/// The generator always saves this list empty.
